@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[System.Serializable]
+public class GameGUI : MonoBehaviour {
+
+	public virtual void Show()
+	{
+		gameObject.SetActiveRecursively(true);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public class LapCounter : MonoBehaviour {
+
+	public virtual void IncreseLapCount()
+	{
+	}
+}

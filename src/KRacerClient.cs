@@ -6,10 +6,10 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-// Client of the lounge and of a game (room) server. Replies come on socket threads and are handed
-// to the lobby from Update: a quick match (useQuickSpeed/useQuickSmart) goes on from the lounge
-// through the lobby's UpdateLoungeHostList; the room list (Online button) goes straight to the
-// lounge's game server and shows its rooms by UpdateOnlineHostList.
+// Client of the lounge and of a game (room) server; replies come on socket threads and reach the
+// lobby from Update. A quick match (useQuickSpeed/useQuickSmart set) goes on from the lounge by the
+// lobby's UpdateLoungeHostList; else (Online button) it connects to the lounge's game server and
+// shows its rooms by UpdateOnlineHostList.
 [System.Serializable]
 public class KRacerClient : MonoBehaviour
 {
@@ -50,7 +50,7 @@ public class KRacerClient : MonoBehaviour
 
 	public virtual void CreateRoom()
 	{
-		if (QuickFlag("useQuickSmart")) Send(m_Game, "CREATE 68:list_smart_circus_on");
+		if (Flag("useQuickSmart")) Send(m_Game, "CREATE 68:list_smart_circus_on");
 		else Send(m_Game, "CREATE 69:list_speed_dream_on");
 	}
 
@@ -70,7 +70,7 @@ public class KRacerClient : MonoBehaviour
 
 	TcpClient Open(string ip, int port, string tag)
 	{
-		TcpClient client = new TcpClient();
+		TcpClient client = new TcpClient(AddressFamily.InterNetwork);
 		new Thread(() => {
 			bool connected = false;
 			try
@@ -106,13 +106,14 @@ public class KRacerClient : MonoBehaviour
 		while (m_Received.Count > 0)
 		{
 			string[] msg = ((string)m_Received.Dequeue()).Split(new char[] { ' ' }, 3);
-			TcpClient client = msg[0] == "L" ? m_Lounge : m_Game;
+			bool lounge = msg[0] == "L";
+			TcpClient client = lounge ? m_Lounge : m_Game;
 			string arg = msg.Length > 2 ? msg[2] : "";
 			switch (msg[1])
 			{
 			case "CONNECTED":
 				Send(client, "LOGIN " + m_UserId);
-				if (client == m_Lounge) { Send(client, "LOUNGE"); Send(client, "GSERVER"); }
+				if (lounge) { Send(client, "LOUNGE"); Send(client, "GSERVER"); }
 				else Send(client, "LIST");
 				m_PingWatch.Reset();
 				m_PingWatch.Start();
@@ -124,9 +125,12 @@ public class KRacerClient : MonoBehaviour
 			case "GSERVER": gameserverInfo = arg; break;
 			case "PONG":
 				ping = int.Parse(arg);
-				if (ping > pingLimit) Tell("OnLogPingCheckFailedFromOnline");
-				if (client == m_Lounge) LoungeConnected();
-				else GameConnected();
+				if (lounge) LoungeConnected();
+				else
+				{
+					if (ping > pingLimit) Tell("OnLogPingCheckFailedFromOnline");
+					GameConnected();
+				}
 				break;
 			case "CREATED": Tell("OnCreateRoomFromOnline"); break;
 			case "JOINED": Tell("OnJoinRoomFromOnline"); break;
@@ -137,7 +141,7 @@ public class KRacerClient : MonoBehaviour
 
 	void LoungeConnected()
 	{
-		if (QuickFlag("useQuickSpeed") || QuickFlag("useQuickSmart")) Tell("OnLoungeConnectOKFromOnline");
+		if (Quick()) Tell("OnLoungeConnectOKFromOnline");
 		else
 		{
 			string[] data = gameserverInfo.Split(':');
@@ -152,12 +156,13 @@ public class KRacerClient : MonoBehaviour
 	{
 		MultiMain lobby = Object.FindObjectOfType(typeof(MultiMain)) as MultiMain;
 		if (lobby == null) return;
-		if (!QuickFlag("useQuickSpeed") && !QuickFlag("useQuickSmart")) lobby.StartCoroutine("UpdateOnlineHostList");
+		if (!Quick()) lobby.StartCoroutine("UpdateOnlineHostList");
 		else if (m_SharedData.getData("GameRoom") != null) Tell("OnConnectOKFromOnline");
 		else lobby.StartCoroutine("UpdateChallengeHostList");
 	}
 
-	bool QuickFlag(string key) { return (m_SharedData.getData(key) as bool?) ?? false; }
+	bool Flag(string key) { return (m_SharedData.getData(key) as bool?) ?? false; }
+	bool Quick() { return Flag("useQuickSpeed") || Flag("useQuickSmart"); }
 
 	void Tell(string message)
 	{

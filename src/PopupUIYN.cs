@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A Yes/No popup: its buttons send m_Yes or m_No to m_Target, then it closes. An info popup has
-/// no target and only closes.
+/// A Yes/No popup: Yes sends m_Yes to m_Target and leaves the popup open (the target closes it
+/// when its work ends); No sends m_No and closes it. An info popup has no target: both only close.
 /// </summary>
 [System.Serializable]
 public class PopupUIYN : MonoBehaviour {
@@ -17,7 +17,8 @@ public class PopupUIYN : MonoBehaviour {
 	{
 		if(m_Target && !string.IsNullOrEmpty(m_Yes))
 			m_Target.SendMessage(m_Yes);
-		Destroy(gameObject);
+		else
+			Destroy(gameObject);
 	}
 
 	public virtual void OnNo()

@@ -3,9 +3,9 @@ using System.Collections;
 
 public class SMUtil {
 
-	public static float MaxMusicVolume = 1.0f;
+	public static float MaxMusicVolume = 0.8f;
 	public static float musicVolumeOffset = 1.0f;
-	public static float musicVolume = 1.0f;
+	public static float musicVolume = 0.8f;
 
 	public static SMTimer MakeTimer(GameObject target, float interval, string method, object param)
 	{

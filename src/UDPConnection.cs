@@ -7,7 +7,7 @@ using System.Threading;
 
 // LAN discovery. A host sends "gamePort:info" to m_BroadcastIP:m_Port once a second; a client
 // listens on m_Port and lists every host heard in the last 3 seconds as
-// "senderPort:senderIP:gamePort:info" (info = "nick:stage:modeSprite:startedFlag:joined").
+// "senderPort:senderIP:gamePort:info" (info = "nick:number:modeSprite:startedFlag:joined").
 [System.Serializable]
 public class UDPConnection : MonoBehaviour
 {

@@ -99,8 +99,7 @@ namespace GameServer
                     writer.WriteLine(reply);
                 }
             }
-            catch (IOException) { }
-            catch (ObjectDisposedException) { }
+            catch (Exception) { }
             lock (this) { Leave(room); m_Clients.Remove(client); }
             client.Close();
         }

@@ -11,7 +11,7 @@ namespace GameServer
         static void Main(string[] args)
         {
             WebServer web = new WebServer(Path.Combine(AppContext.BaseDirectory, "ServerData.txt"), args.Length > 0 ? int.Parse(args[0]) : 18080);
-            LoungeServer lounge = new LoungeServer(args.Length > 1 ? int.Parse(args[1]) : 18081);
+            LoungeServer lounge = new LoungeServer(args.Length > 1 ? int.Parse(args[1]) : 18090);
             web.Start();
             lounge.Start();
             Console.WriteLine("web server on 127.0.0.1:" + web.Port + ", lounge server on 127.0.0.1:" + lounge.Port);

@@ -147,4 +147,8 @@ public class kRacingDB : MonoBehaviour {
 		}
 		return rows;
 	}
+
+	public virtual void SetCarColor(string userid, int carId, string color) {
+		Execute("UPDATE cars SET carColor=@2 WHERE userid=@0 AND carid=@1", userid, carId, color);
+	}
 }

@@ -54,6 +54,7 @@ namespace GameServer
                 while (true)
                     using (TcpClient client = m_Listener.AcceptTcpClient())
                     using (NetworkStream stream = client.GetStream())
+                    try
                     {
                         StreamReader reader = new StreamReader(stream);
                         Uri uri = new Uri(new Uri("http://127.0.0.1/"), reader.ReadLine().Split(' ')[1]);
@@ -66,9 +67,11 @@ namespace GameServer
                         stream.Write(head, 0, head.Length);
                         stream.Write(data, 0, data.Length);
                     }
+                    catch (IOException) { }
             }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { }
         }
 
         // Ranking order: most wins first, then fewest losses.

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// The coin holder a car carries: the coins it holds.
+/// </summary>
 [System.Serializable]
 public class CoinParent : MonoBehaviour {
 

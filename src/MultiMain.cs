@@ -372,10 +372,10 @@ public class MultiMain : MonoBehaviour
 			int userLose = parseInt(awardinfo[4]);
 			RankItem obj = new RankItem(rank-1, carId, userId, userWin, userLose);
 
-			// This stores the player's own row under the current month before cur is updated for
-			// this row. A row that starts a new month is therefore filed under the previous
+			// This stores the player's own row in slot 3 of the row's own month (field 5), so a
+			// row that starts a new month is filed under that month, not under the previous
 			// month's slot 3.
-			if(object.Equals(userId, m_SharedData.getData("NickName"))) awardArray[(cur-1)*4+3] = obj;
+			if(object.Equals(userId, m_SharedData.getData("NickName"))) awardArray[(parseInt(awardinfo[5]) % 100 - 1)*4+3] = obj;
 
 			//Monthly xxxth!
 			if(parseInt(awardinfo[5]) % 100 != cur) 
@@ -1268,9 +1268,9 @@ public class MultiMain : MonoBehaviour
 		}
 		else
 		{
-			// This key differs in case from "useONLINE", so the online flag set elsewhere is left
-			// untouched.
-			m_SharedData.removeData("useOnline");
+			// This clears the "useONLINE" flag that OnOnlineBtnClick and OnQuickBtnClick set, so
+			// the lobby no longer counts as online.
+			m_SharedData.removeData("useONLINE");
 			m_KRacerClient.Disconnect();
 			Destroy( GameObject.Find("NetConnection") );
 			m_OnlineNetwork = null;

@@ -84,7 +84,7 @@ namespace UnityEngine
 			{
 				s_Server = new TcpListener(IPAddress.Loopback, listenPort);
 				s_Server.Start();
-				Accept(s_Server);
+				_ = Accept(s_Server);
 				return NetworkConnectionError.NoError;
 			}
 			catch (SocketException)
@@ -94,7 +94,7 @@ namespace UnityEngine
 			}
 		}
 
-		static async void Accept(TcpListener server)
+		static async Task Accept(TcpListener server)
 		{
 			try { while (true) await server.AcceptTcpClientAsync(); }
 			catch (Exception) { }

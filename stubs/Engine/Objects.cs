@@ -183,8 +183,8 @@ namespace UnityEngine
 				if (c is MonoBehaviour) Engine.Call(c, "OnDestroy");
 				c.m_Destroyed = true;
 			}
-			if (transform.m_Parent != null) transform.m_Parent.m_Children.Remove(transform);
-			transform.m_Parent = null;
+			// Like Unity, it leaves its parent's children only at the end of the frame.
+			if (transform.m_Parent != null) Engine.s_Detach.Add(transform);
 			m_Destroyed = true;
 			Engine.s_Objects.Remove(this);
 		}
@@ -271,7 +271,7 @@ namespace UnityEngine
 			foreach (string part in name.Split('/'))
 			{
 				Transform found = null;
-				foreach (Transform c in t.m_Children) if (c.name == part) { found = c; break; }
+				foreach (Transform c in t.m_Children) if (c.name == part && !c.m_Destroyed) { found = c; break; }
 				if (found == null) return null;
 				t = found;
 			}

@@ -1,5 +1,9 @@
 using UnityEngine;
 
+/// <summary>
+/// A car's part in the race: its type, its laps (counted on the lap line, the trigger tagged
+/// "Finish", until it clears) and its finishing rank.
+/// </summary>
 [System.Serializable]
 public class CarGameLogic : MonoBehaviour {
 
@@ -10,12 +14,54 @@ public class CarGameLogic : MonoBehaviour {
 	public bool m_MissionHit;
 	public int Beads;
 	public CoinParent coinParent;
+	public SpeedGameMain speedGameMain;
+	public bool m_GameClear;
+	public int m_SpeedRank = -1;
+	Vector3 m_StartPosition;
+	Quaternion m_StartRotation;
+	bool m_Placed;
+
+	// A race main takes the car: back to its start place, no laps; a retry brings the cars of the
+	// last race, the player's one still on its free run.
+	public virtual void SetRace(SpeedGameMain main)
+	{
+		if(!m_Placed)
+		{
+			m_StartPosition = transform.position;
+			m_StartRotation = transform.rotation;
+			m_Placed = true;
+		}
+		transform.position = m_StartPosition;
+		transform.rotation = m_StartRotation;
+		speedGameMain = main;
+		lapcount = 0;
+		m_GameClear = false;
+		m_SpeedRank = -1;
+		if(m_isMyCar)
+		{
+			m_Type = 0;
+			Destroy(GetComponent(typeof(CarExternalInputAI)));
+			Destroy(GetComponent(typeof(CarExternalInput)));
+		}
+	}
+
+	public virtual void OnTriggerEnter(Collider other)
+	{
+		if(other.CompareTag("Finish") && !m_GameClear)
+		{
+			lapcount++;
+			speedGameMain.increaseLapCount(gameObject);
+		}
+	}
 
 	public virtual void GameClear()
 	{
+		m_GameClear = true;
 	}
 
+	// 0-based: 0 for the winner.
 	public virtual void SetSpeedRank(int rank)
 	{
+		m_SpeedRank = rank;
 	}
 }

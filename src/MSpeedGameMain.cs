@@ -305,13 +305,13 @@ public class MSpeedGameMain : SpeedGameMain {
 		CarGameLogic carGameLogic = car.GetComponent(typeof(CarGameLogic)) as CarGameLogic;
 		
 
-		// On finishing, the car's rank is looked up from index 1 onward, so entry 0 of
-		// RankCompareArray is never matched.
+		// On finishing, the car's rank is its 0-based index in RankCompareArray, the race order
+		// with the leader at 0.
 		if(MaxLapCount<=carGameLogic.lapcount)
 		{
 			arriveCount++;
 			carGameLogic.GameClear();
-			for (int i = 1 ; i<RankCompareArray.Count ; i++) {
+			for (int i = 0 ; i<RankCompareArray.Count ; i++) {
 				if((RankCompareArray[i] as CompareRank).car == car) {
 					carGameLogic.SetSpeedRank(i);
 					break;

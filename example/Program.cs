@@ -74,8 +74,10 @@ public static class LoadingHost
 			main.m_StagePrefabNames = Stages;
 			main.m_StageNames = new TextType[Stages.Length];
 			for (int i = 0; i < Stages.Length; i++) main.m_StageNames[i] = TextType.STAGE_EXCITING + i;
-			main.m_SpeedCarType = LoadingMain.aiModelName;
-			main.m_SmartCarType = Array.ConvertAll(LoadingMain.aiModelName, m => m + "SM");
+			// Indexed by the car's server id.
+			main.m_SpeedCarType = new string[LoadingMain.aiModelName.Length];
+			for (int i = 0; i < LoadingMain.aiModelName.Length; i++) main.m_SpeedCarType[LoadingMain.aiPartType[i]] = LoadingMain.aiModelName[i];
+			main.m_SmartCarType = Array.ConvertAll(main.m_SpeedCarType, m => m + "SM");
 		});
 		return main;
 	}

@@ -18,7 +18,7 @@ public static class Session
 		data.setData("NickName", user["nickname"]);
 		data.setData("UserInfo", user);
 		data.setData("CarInfo", db.GetSelectedCarInfo(carId, UserId)[0]);
-		data.setData("CarModel", LoadingMain.aiModelName[carId]);
+		data.setData("CarModel", LoadingMain.aiModelName[System.Array.IndexOf(LoadingMain.aiPartType, carId)]);
 		data.setData("trialMode", 0);
 		data.setData("selectedMode", 0);
 		return data;

@@ -75,7 +75,7 @@ public class kRacingDB : MonoBehaviour {
 	}
 
 	public virtual ArrayList GetParts(int partType, int carId) {
-		return Query("SELECT * FROM parts WHERE type=@0 AND carid=@1 ORDER BY id", partType, carId);
+		return Query("SELECT * FROM parts WHERE type=@0 AND (carid=@1 OR carid=-1) ORDER BY id", partType, carId);
 	}
 
 	public virtual ArrayList GetPart(int partId) {

@@ -174,11 +174,12 @@ public class GarageTests : IDisposable
 		Engine.Step();
 		Assert.Equal("Jasper", slot.m_NameLabel.text);
 		Assert.False(tu.m_AvoidEventBox.active);
-		tu.OnRightArrowBtnClick();
-		Engine.Step();
-		Assert.Equal("Jasper", slot.m_NameLabel.text);
 		tu.OnLeftArrowBtnClick();
 		Engine.Step();
+		Assert.Equal("Ranger", slot.m_NameLabel.text);
+		tu.OnLeftArrowBtnClick();
+		Engine.Step();
+		Assert.Equal("Ranger", slot.m_NameLabel.text);
 		slot.OnClick();
 		Assert.Equal("Ranger : 300", tu.m_PartsLabel[0].text);
 		// Not owned yet: no equip.

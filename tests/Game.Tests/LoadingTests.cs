@@ -116,8 +116,8 @@ public class LoadingTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData("K5", "Rally", 5, 3)]
-	[InlineData("GTSM", "Sky", 11, 7)]
+	[InlineData("K5", "Rally", 1, 3)]
+	[InlineData("GTSM", "Sky", 7, 7)]
 	[InlineData("Bus", "Moon", 0, 0)]
 	public void UnknownCarTypeAndStageGive0(string car, string stage, int carIdx, int stageIdx)
 	{

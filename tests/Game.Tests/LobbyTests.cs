@@ -23,15 +23,14 @@ public class LobbyReplies : MonoBehaviour
 
 public class LobbyTests : IDisposable
 {
-	WebServer server = new WebServer(Path.Combine(AppContext.BaseDirectory, "ServerData.txt"), 0);
+	WebServer server;
 	MultiMain lobby;
 	LobbyReplies replies;
 
 	public LobbyTests()
 	{
 		Engine.Reset();
-		server.Start();
-		SMwww.m_ServerURL = "http://127.0.0.1:" + server.Port + "/";
+		server = LoadingHost.StartServer();
 		// Game time runs ahead of real time while a test waits for replies: a wide ping limit.
 		server.Settings["pinglimit"] = "100000";
 		Session.LogIn(0);

@@ -7,7 +7,7 @@ using Xunit;
 
 public class OptionTests : IDisposable
 {
-	WebServer server = new WebServer(Path.Combine(AppContext.BaseDirectory, "ServerData.txt"), 0);
+	WebServer server;
 	OptionDialog dlg;
 	SharedData data;
 	kRacingDB db;
@@ -17,8 +17,7 @@ public class OptionTests : IDisposable
 	public OptionTests()
 	{
 		Engine.Reset();
-		server.Start();
-		SMwww.m_ServerURL = "http://127.0.0.1:" + server.Port + "/";
+		server = LoadingHost.StartServer();
 		SMUtil.musicVolumeOffset = 1;
 		NetworkRigidbody.m_ObserverMode = false;
 		data = Session.LogIn(0);

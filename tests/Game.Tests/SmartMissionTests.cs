@@ -8,7 +8,7 @@ using Xunit;
 
 public class SmartMissionTests : IDisposable
 {
-	WebServer server = new WebServer(Path.Combine(AppContext.BaseDirectory, "ServerData.txt"), 0);
+	WebServer server;
 	SharedData shared;
 	kRacingDB db;
 	MSmartGameMain main;
@@ -16,8 +16,7 @@ public class SmartMissionTests : IDisposable
 	public SmartMissionTests()
 	{
 		Engine.Reset();
-		server.Start();
-		SMwww.m_ServerURL = "http://127.0.0.1:" + server.Port + "/";
+		server = LoadingHost.StartServer();
 		shared = Session.LogIn(0);
 		db = shared.GetComponent<kRacingDB>();
 		GameObject gate = new GameObject("Quiz_Answer");

@@ -8,7 +8,7 @@ using Xunit;
 
 public class SpeedMissionTests : IDisposable
 {
-	WebServer server = new WebServer(Path.Combine(AppContext.BaseDirectory, "ServerData.txt"), 0);
+	WebServer server;
 	SharedData shared;
 	kRacingDB db;
 	MSpeedGameMain main;
@@ -16,8 +16,7 @@ public class SpeedMissionTests : IDisposable
 	public SpeedMissionTests()
 	{
 		Engine.Reset();
-		server.Start();
-		SMwww.m_ServerURL = "http://127.0.0.1:" + server.Port + "/";
+		server = LoadingHost.StartServer();
 		shared = Session.LogIn(0);
 		db = shared.GetComponent<kRacingDB>();
 		Engine.RegisterLevel("MSpeed", () => main = RaceScene.Speed());

@@ -14,15 +14,14 @@ public class WebReceiver : MonoBehaviour
 
 public class WebTests : IDisposable
 {
-	WebServer server = new WebServer(Path.Combine(AppContext.BaseDirectory, "ServerData.txt"), 0);
+	WebServer server;
 	SMwww www;
 	WebReceiver receiver;
 
 	public WebTests()
 	{
 		Engine.Reset();
-		server.Start();
-		SMwww.m_ServerURL = "http://127.0.0.1:" + server.Port + "/";
+		server = LoadingHost.StartServer();
 		GameObject shared = new GameObject("SharedData");
 		shared.AddComponent<SharedData>().setData("Name", "player1");
 		shared.AddComponent<kRacingDB>();

@@ -45,6 +45,7 @@ public class UDPConnection : MonoBehaviour
 	public virtual void LoadClient()
 	{
 		UdpClient client = m_Client = new UdpClient(m_Port);
+		Queue received = m_Received; // a closed client's last (empty) read goes to its own, dropped queue
 		new Thread(() => {
 			try
 			{
@@ -52,7 +53,7 @@ public class UDPConnection : MonoBehaviour
 				{
 					IPEndPoint from = null;
 					string text = Encoding.UTF8.GetString(client.Receive(ref from));
-					m_Received.Enqueue(new string[] { from.ToString(), from.Port + ":" + from.Address + ":" + text });
+					received.Enqueue(new string[] { from.ToString(), from.Port + ":" + from.Address + ":" + text });
 				}
 			}
 			catch (System.Exception) { }
@@ -80,7 +81,7 @@ public class UDPConnection : MonoBehaviour
 	{
 		if (m_Client != null) m_Client.Close();
 		m_Client = null;
-		m_Received.Clear();
+		m_Received = Queue.Synchronized(new Queue());
 		m_Hosts.Clear();
 		m_HeardAt.Clear();
 	}

@@ -10,7 +10,7 @@ using Xunit;
 // J5: the lobby's rooms, Wi-Fi (LAN discovery, Network) and online (the lounge/room server stand-in).
 public class RoomTests : IDisposable
 {
-	WebServer web = new WebServer(Path.Combine(AppContext.BaseDirectory, "ServerData.txt"), 0);
+	WebServer web;
 	LoungeServer lounge = new LoungeServer(0);
 	SharedData data;
 	MultiMain lobby;
@@ -19,9 +19,8 @@ public class RoomTests : IDisposable
 	public RoomTests()
 	{
 		Engine.Reset();
-		web.Start();
+		web = LoadingHost.StartServer();
 		lounge.Start();
-		SMwww.m_ServerURL = "http://127.0.0.1:" + web.Port + "/";
 		KRacerClient.m_LoungePort = lounge.Port;
 		using (UdpClient u = new UdpClient(0)) UDPConnection.m_Port = ((IPEndPoint)u.Client.LocalEndPoint).Port;
 		data = Session.LogIn(0);

@@ -14,7 +14,7 @@ namespace UnityEngine
 	{
 		static HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		Task m_Task;
-		public string url { get; private set; }
+		string url;
 		public string text { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return m_Task.IsCompleted; } }
@@ -45,7 +45,7 @@ namespace UnityEngine
 		public static string UnEscapeURL(string s, Encoding e) { return UnEscapeURL(s); }
 	}
 
-	public enum NetworkConnectionError { NoError = 0, CreateSocketOrThreadFailure = -1, ConnectionFailed = 15, TooManyConnectedPlayers = 18 }
+	public enum NetworkConnectionError { NoError = 0, CreateSocketOrThreadFailure = -1, ConnectionFailed = 15 }
 	public enum NetworkStateSynchronization { Off, ReliableDeltaCompressed, Unreliable }
 
 	public class NetworkView : Behaviour
@@ -68,8 +68,6 @@ namespace UnityEngine
 		public static bool useNat;
 		public static int natFacilitatorPort;
 		public static bool isMessageQueueRunning = true;
-		public static bool isServer { get { return s_Server != null; } }
-		public static bool isClient { get { return s_Client != null && s_Client.Connected; } }
 
 		public static NetworkPlayer player
 		{

@@ -17,7 +17,6 @@ namespace UnityScript.Lang
 				InnerList[index] = value;
 			}
 		}
-		public int length { get { return Count; } }
 		public void Add(object value) { InnerList.Add(value); }
 		public object Pop()
 		{

@@ -29,7 +29,7 @@ public class CarParts : MonoBehaviour {
 		{
 			Hashtable car = CarInfo();
 			for(int i = 0; i < m_Parts.Length; i++)
-				if((int)car[KLounge_MainUI.m_PartKeys[i]] == -1)
+				if((int)car[kRacingDB.m_PartColumns[i]] == -1)
 					m_Parts[i] = -1;
 			return;
 		}

@@ -57,7 +57,7 @@ public class ItemSlotRoot : MonoBehaviour {
 		m_ItemSlotTargetPage = 0;
 		m_IsReachTargetPage = true;
 		m_ClickedItemIndex = 0;
-		m_ClickedItemID = (int)CarInfo()[KLounge_MainUI.m_PartKeys[partType]];
+		m_ClickedItemID = (int)CarInfo()[kRacingDB.m_PartColumns[partType]];
 		m_CustomColorBtn.active = false;
 		ShowPage();
 		ShowPartLabel();
@@ -151,7 +151,7 @@ public class ItemSlotRoot : MonoBehaviour {
 
 	void ShowPage()
 	{
-		int equipped = (int)CarInfo()[KLounge_MainUI.m_PartKeys[m_PartType]];
+		int equipped = (int)CarInfo()[kRacingDB.m_PartColumns[m_PartType]];
 		for ( int i = 0; i < m_ItemSlotMaxNum; i++ )
 		{
 			int n = m_ItemSlotCurPage * m_ItemSlotMaxNum + i;

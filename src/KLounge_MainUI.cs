@@ -8,9 +8,6 @@ using System.Collections;
 [System.Serializable]
 public class KLounge_MainUI : MonoBehaviour {
 
-	// Car row keys of the part types 0 bumper .. 5 decal.
-	public static string[] m_PartKeys = {"p_bumperID", "p_wheelID", "p_mufflerID", "p_spoilerID", "p_colorID", "p_decalID"};
-
 	public CarParts m_CurParts;
 	public int m_CurSelectedCar;
 	public kRacingDB m_Database;
@@ -58,8 +55,8 @@ public class KLounge_MainUI : MonoBehaviour {
 	public virtual void SetDefaultParts()
 	{
 		m_CurParts.m_CustomColor = (string)m_MyCarInfo["carColor"];
-		for ( int i = 0; i < m_PartKeys.Length; i++ )
-			m_CurParts.SetParts(m_CurSelectedCar, (int)m_MyCarInfo[m_PartKeys[i]], true);
+		for ( int i = 0; i < kRacingDB.m_PartColumns.Length; i++ )
+			m_CurParts.SetParts(m_CurSelectedCar, (int)m_MyCarInfo[kRacingDB.m_PartColumns[i]], true);
 	}
 
 	// Slides the stage aside (a sub-screen opens) or home, over time seconds.

@@ -16,7 +16,8 @@ public class MultiRankItem : MonoBehaviour {
 	public virtual void SetRankItem(int rank, int carId, string userId, int win, int lose, bool isMine)
 	{
 		m_Rank.text = rank < 0 ? "-" : string.Format("{0}", rank + 1);
-		m_Car.spriteName = LoadingMain.aiModelName[carId];
+		// carId is the server id (LoadingMain.aiPartType of the model).
+		m_Car.spriteName = LoadingMain.aiModelName[System.Array.IndexOf(LoadingMain.aiPartType, carId)];
 		m_UserName.text = userId;
 		m_UserRating.text = string.Format("{0}{1}%", ChangeLanguagePack.GetText(TextType.RATING), (win + lose) != 0 ? win * 100 / (win + lose) : 0);
 		m_UserRatingShadow.text = m_UserRating.text;

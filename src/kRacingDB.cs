@@ -9,7 +9,7 @@ using Microsoft.Data.Sqlite;
 public class kRacingDB : MonoBehaviour {
 
 	public int[] arrayLevelExp;
-	static string[] m_PartColumns = {"p_bumperID", "p_wheelID", "p_mufflerID", "p_spoilerID", "p_colorID", "p_decalID"};
+	public static string[] m_PartColumns = {"p_bumperID", "p_wheelID", "p_mufflerID", "p_spoilerID", "p_colorID", "p_decalID"};
 
 	public virtual void Awake() {
 		// arrayLevelExp[level] is the total exp that takes a user past that level.

@@ -45,40 +45,55 @@ public static class LoadingHost
 		return server;
 	}
 
-	// The logged-in player on car carId, bound for stage and then nextScene.
+	// The logged-in player on car carId, bound for stage and then nextScene, as mission 1 leaves it;
+	// the scene holds the stage that the scene before kept.
 	public static LoadingMain Build(int carId, string stage, string nextScene)
 	{
 		SharedData data = Session.LogIn(carId);
+		data.setData("MissionNo", 1);
 		data.setData("selectedStage", stage);
 		data.setData("nextScene", nextScene);
+		Register();
+		LoadingMain main = null;
+		Engine.Build(() =>
+		{
+			BuildStage();
+			main = Scene();
+		});
+		return main;
+	}
+
+	// The stage and car model scenes, and the Loading scene.
+	public static void Register()
+	{
 		foreach (string s in Stages) Engine.RegisterLevel(s, BuildStage);
 		foreach (string model in LoadingMain.aiModelName)
 		{
 			RegisterCar(model);
 			RegisterCar(model + "SM");
 		}
-		LoadingMain main = null;
-		Engine.Build(() =>
-		{
-			BuildStage();
-			main = new GameObject("LoadingMain").AddComponent<LoadingMain>();
-			main.m_Loding = new GameObject("Loading");
-			main.m_LoadedCar = new GameObject("LoadedCar");
-			main.m_TipString = new GameObject("Tip").AddComponent<UILabel>();
-			main.m_TipSprite = new GameObject("TipSprite").AddComponent<UISprite>();
-			main.m_ModeSprite = new GameObject("Mode").AddComponent<UISprite>();
-			main.m_ModeSpriteNames = new[] {"mode_mission", "mode_single", "mode_multi"};
-			main.m_StageString = new GameObject("Stage").AddComponent<UILabel>();
-			main.m_StageShadowString = new GameObject("StageShadow").AddComponent<UILabel>();
-			main.m_BackgroundTexture = new GameObject("Background").AddComponent<UISprite>();
-			main.m_StagePrefabNames = Stages;
-			main.m_StageNames = new TextType[Stages.Length];
-			for (int i = 0; i < Stages.Length; i++) main.m_StageNames[i] = TextType.STAGE_EXCITING + i;
-			// Indexed by the car's server id.
-			main.m_SpeedCarType = new string[LoadingMain.aiModelName.Length];
-			for (int i = 0; i < LoadingMain.aiModelName.Length; i++) main.m_SpeedCarType[LoadingMain.aiPartType[i]] = LoadingMain.aiModelName[i];
-			main.m_SmartCarType = Array.ConvertAll(main.m_SpeedCarType, m => m + "SM");
-		});
+		Engine.RegisterLevel("Loading", () => Scene());
+	}
+
+	static LoadingMain Scene()
+	{
+		LoadingMain main = new GameObject("LoadingMain").AddComponent<LoadingMain>();
+		main.m_Loding = new GameObject("Loading");
+		main.m_LoadedCar = new GameObject("LoadedCar");
+		main.m_TipString = new GameObject("Tip").AddComponent<UILabel>();
+		main.m_TipSprite = new GameObject("TipSprite").AddComponent<UISprite>();
+		main.m_ModeSprite = new GameObject("Mode").AddComponent<UISprite>();
+		main.m_ModeSpriteNames = new[] {"mode_mission", "mode_single", "mode_multi"};
+		main.m_StageString = new GameObject("Stage").AddComponent<UILabel>();
+		main.m_StageShadowString = new GameObject("StageShadow").AddComponent<UILabel>();
+		main.m_BackgroundTexture = new GameObject("Background").AddComponent<UISprite>();
+		main.m_StagePrefabNames = Stages;
+		main.m_StageNames = new TextType[Stages.Length];
+		for (int i = 0; i < Stages.Length; i++) main.m_StageNames[i] = TextType.STAGE_EXCITING + i;
+		// Indexed by the car's server id.
+		main.m_SpeedCarType = new string[LoadingMain.aiModelName.Length];
+		for (int i = 0; i < LoadingMain.aiModelName.Length; i++) main.m_SpeedCarType[LoadingMain.aiPartType[i]] = LoadingMain.aiModelName[i];
+		main.m_SmartCarType = Array.ConvertAll(main.m_SpeedCarType, m => m + "SM");
 		return main;
 	}
 
@@ -99,9 +114,11 @@ public static class LoadingHost
 		return go;
 	}
 
-	static void BuildStage()
+	public static void BuildStage()
 	{
 		GameObject stage = new GameObject("LoadedStage");
+		Child(stage, "Map");
+		Child(stage, "LapLine").AddComponent<Collider>().tag = "Finish";
 		GameObject fountain = Child(Child(stage, "Effect"), "Ef_Event_Fountain_01");
 		fountain.AddComponent<FountainManager>();
 		Child(fountain, "Water");
@@ -123,6 +140,7 @@ public static class LoadingHost
 			car.AddComponent<CarGameLogic>();
 			car.AddComponent<CarParts>();
 			car.AddComponent<CarSound>();
+			car.AddComponent<CarExternalInputAI>();
 		});
 	}
 }

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A pressable button: ButtonOn/ButtonOff show and hide its highlight, SetButtonScale scales it
+/// A pressable button: ButtonOn/ButtonOff show and hide its highlight sprite (enabled, so a parent's
+/// SetActiveRecursively leaves it as it is), SetButtonScale scales it
 /// from the size it had when first scaled.
 /// </summary>
 [System.Serializable]
@@ -16,14 +17,14 @@ public class Button : MonoBehaviour {
 	{
 		m_IsOn = true;
 		if(m_Highlight)
-			m_Highlight.SetActiveRecursively(true);
+			(m_Highlight.GetComponent(typeof(UISprite)) as UISprite).enabled = true;
 	}
 
 	public virtual void ButtonOff()
 	{
 		m_IsOn = false;
 		if(m_Highlight)
-			m_Highlight.SetActiveRecursively(false);
+			(m_Highlight.GetComponent(typeof(UISprite)) as UISprite).enabled = false;
 	}
 
 	public virtual void SetButtonScale(float scale)

@@ -21,8 +21,8 @@ public class CarGameLogic : MonoBehaviour {
 	Quaternion m_StartRotation;
 	bool m_Placed;
 
-	// A race main takes the car: back to its start place, no laps; a retry brings the cars of the
-	// last race, the player's one still on its free run.
+	// A race main takes the car: back to its start place, no laps, an AI car stopped until the count
+	// ends; a retry brings the cars of the last race, the player's one still on its free run.
 	public virtual void SetRace(SpeedGameMain main)
 	{
 		if(!m_Placed)
@@ -37,6 +37,9 @@ public class CarGameLogic : MonoBehaviour {
 		lapcount = 0;
 		m_GameClear = false;
 		m_SpeedRank = -1;
+		CarExternalInputAI carAI = GetComponent(typeof(CarExternalInputAI)) as CarExternalInputAI;
+		if(carAI)
+			carAI.m_Drive = false;
 		if(m_isMyCar)
 		{
 			m_Type = 0;
@@ -51,6 +54,27 @@ public class CarGameLogic : MonoBehaviour {
 		{
 			lapcount++;
 			speedGameMain.increaseLapCount(gameObject);
+		}
+	}
+
+	// The physics' message. A hit mission hands the first contact to the race main; in a quiz race the
+	// player's car takes a coin from a car that carries one.
+	public virtual void OnCollisionEnter(Collision collision)
+	{
+		SmartGameMain smartGameMain = speedGameMain as SmartGameMain;
+		if(!smartGameMain)
+			return;
+		if(m_MissionHit)
+			smartGameMain.HitUpdate(collision.contacts[0]);
+		CarGameLogic other = collision.contacts[0].otherCollider.transform.parent.parent.GetComponent(typeof(CarGameLogic)) as CarGameLogic;
+		if(m_isMyCar && other && other.Beads > 0)
+		{
+			other.Beads--;
+			other.coinParent.increaseCoin(-1);
+			Beads++;
+			coinParent.increaseCoin(1);
+			smartGameMain.RankingBoardUpdate();
+			smartGameMain.SteelCoin(1);
 		}
 	}
 

@@ -291,7 +291,7 @@ public class LoadingMain : MonoBehaviour
 		int ais_id = 0;
 		// Redraws until the id is not in exclusive. The -1 placeholders never match. If every id
 		// for the band were excluded, this would never end; the smallest band has five ids and at
-		// most two are excluded.
+		// most three are excluded.
 		while(loop)
 		{
 			loop = false;
@@ -512,6 +512,20 @@ public class LoadingMain : MonoBehaviour
             // Ids already used go here so the three rivals get different models; the third pick is
             // not recorded because nothing is drawn after it.
             int[]  exclusive = {-1,-1,-1};
+            // A mission's rider (joinAI "userid:car server id", the first of those joined by "/")
+            // races in the third rival's place; its model is kept out of the draws.
+            string[] rider = null;
+            if(m_SharedData.getData("selectedMode").Equals(0))
+            {
+                kRacingDB database = (kRacingDB)m_SharedData.GetComponent(typeof(kRacingDB));
+                string joinAI = (string)((Hashtable)database.GetMissionList()[(int)m_SharedData.getData("MissionNo")-1])["joinAI"];
+                if(joinAI.Length > 0)
+                {
+                    rider = joinAI.Split('/')[0].Split(':');
+                    rider[0] = (string)((Hashtable)database.GetUserInfo(rider[0])[0])["nickname"];
+                    exclusive[2] = Array.IndexOf(aiPartType, int.Parse(rider[1]));
+                }
+            }
             // The "test" scene uses the smart ("SM") rival models; every other scene uses the
             // plain ones.
             if(string.Compare(next,"test")==0)
@@ -524,8 +538,11 @@ public class LoadingMain : MonoBehaviour
                 exclusive[1] = aiSetting[1].ais_id;
                 StartCoroutine(LoadAICar(aiSetting[1],((Transform)m_CarPositions[2]).position, new Vector3(0, ((Transform)m_CarPositions[2]).rotation.eulerAngles.y, 0)));
             
+                if(rider == null)
+                {
                 aiSetting[2] = GetAICarSetting(levelInt, 2, exclusive, true);
                 StartCoroutine(LoadAICar(aiSetting[2],((Transform)m_CarPositions[3]).position, new Vector3(0, ((Transform)m_CarPositions[3]).rotation.eulerAngles.y, 0)));
+                }
             }
             else
             {
@@ -537,9 +554,14 @@ public class LoadingMain : MonoBehaviour
                 exclusive[1] = aiSetting[1].ais_id;
                 StartCoroutine(LoadAICar(aiSetting[1],((Transform)m_CarPositions[2]).position, new Vector3(0, ((Transform)m_CarPositions[2]).rotation.eulerAngles.y, 0)));
             
+                if(rider == null)
+                {
                 aiSetting[2] = GetAICarSetting(levelInt, 2, exclusive, false);
                 StartCoroutine(LoadAICar(aiSetting[2],((Transform)m_CarPositions[3]).position, new Vector3(0, ((Transform)m_CarPositions[3]).rotation.eulerAngles.y, 0)));
+                }
             }
+            if(rider != null)
+                StartCoroutine(LoadCar("ai", rider[0], aiModelName[exclusive[2]] + (string.Compare(next,"test")==0 ? "SM" : ""), ((Transform)m_CarPositions[3]).position, new Vector3(0, ((Transform)m_CarPositions[3]).rotation.eulerAngles.y, 0)));
         }
     }
    

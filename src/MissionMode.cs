@@ -7,6 +7,25 @@ using System.Collections;
 [System.Serializable]
 public class MissionMode : MonoBehaviour {
 
+	// Item k shows mission k: open up to the player's current mission, cleared before it, locked after.
+	public virtual void Start()
+	{
+		GameObject shared = GameObject.Find("/SharedData");
+		SharedData sharedData = shared.GetComponent(typeof(SharedData)) as SharedData;
+		kRacingDB database = shared.GetComponent(typeof(kRacingDB)) as kRacingDB;
+		ArrayList missions = database.GetMissionList();
+		int current = int.Parse(database.GetCurrentMission(sharedData.getData("Name") as string).Split(' ')[0]);
+		Component[] items = GetComponentsInChildren(typeof(MissionItem));
+		for(int i = 0; i < items.Length && i < missions.Count; i++)
+		{
+			Hashtable mission = missions[i] as Hashtable;
+			int no = (int)mission["no"];
+			string image = ((string)mission["scene"]).Substring(1).ToLower() + "_" + ((string)mission["stage"]).ToLower();
+			string state = no < current ? "clear" : (no > current ? "lock" : "");
+			(items[i] as MissionItem).SetItem(((string)mission["comment"]).Split(':')[(int)ChangeLanguagePack.language], no, image, false, state, no <= current);
+		}
+	}
+
 	public virtual void OnItemClick(int no)
 	{
 		GameObject shared = GameObject.Find("/SharedData");
@@ -17,6 +36,10 @@ public class MissionMode : MonoBehaviour {
 		sharedData.setData("selectedStage", mission["stage"]);
 		sharedData.setData("selectedMode", 0);
 		sharedData.setData("nextScene", mission["scene"]);
+		// The kept stage makes way: the Loading scene loads the mission's own.
+		GameObject keptStage = GameObject.Find("LoadedStage");
+		if(keptStage)
+			keptStage.name = "OldLoadedStage";
 		Application.LoadLevel("Loading");
 	}
 }

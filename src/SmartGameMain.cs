@@ -13,7 +13,7 @@ public class SmartGameMain : SpeedGameMain {
 	public bool m_GameClear;
 	public bool m_GameOver;
 	public int munjeCount;
-	public int m_MunjeCountLimit = 5;
+	public int m_MunjeCountLimit = 8;
 	public int m_MunjeTimeLimit = 60;
 
 	public GameObject Speed;

@@ -1,6 +1,6 @@
 -- users: the player and the riders that missions name (criteria win/..., joinAI). login: 1 in, 0 logged out, -1 signed out.
 INSERT INTO users VALUES ('player1','레이서',1,5000,0,'1',1), ('bolt','볼트',12,0,0,'1',0), ('layb','레이비',15,0,0,'1',0);
--- missions: reward 'kpoint:exp' first clear / replay; comment and tip texts 'KOR:ENG'; mis_type tips 'sprite^text|...'; joinAI 'userid:model'.
+-- missions: reward 'kpoint:exp' first clear / replay; comment and tip texts 'KOR:ENG'; mis_type tips 'sprite^text|...'; joinAI 'userid:car server id', the first of them rides.
 INSERT INTO missions VALUES
 (1,'MSpeed','Dream','300:50/20:5','한 바퀴를 완주하세요:Finish the race','play/','tip_01^부스터를 모으세요:Fill the booster|tip_02^드리프트로 달리세요:Drift through corners',''),
 (2,'MSmart','Exciting','400:70/40:10','퀴즈를 맞혀 메달을 얻으세요:Answer a quiz to win a medal','coin/1','tip_05^문제를 잘 보세요:Read the quiz|tip_06^정답 문으로 가세요:Drive through the right gate|tip_07^메달을 모으세요:Collect medals',''),
@@ -20,8 +20,8 @@ INSERT INTO missions VALUES
 (16,'MSmart','Square','1800:350/320:80','메달 5개를 모으세요:Collect 5 medals','coinEnd/5','',''),
 (17,'MSpeed','Dream','1900:370/340:85','1위를 하세요:Win the race','rank/1','',''),
 (18,'MSmart','Exciting','2000:390/360:90','1위를 하세요:Win the race','rank/1','',''),
-(19,'MSpeed','Rally','2100:410/380:95','레이비를 이기세요:Beat Layb','win/layb','','layb:1'),
-(20,'MSmart','Forest','2200:430/400:100','메달 7개를 모으세요:Collect 7 medals','coinEnd/7','','');
+(19,'MSmart','Forest','2100:410/380:95','메달 7개를 모으세요:Collect 7 medals','coinEnd/7','',''),
+(20,'MSpeed','Rally','2200:430/400:100','레이비를 이기세요:Beat Layb','win/layb','','layb:1');
 -- cars of a user: carid is the car's server id, LoadingMain.aiPartType of its model (0 K3, 5 SportageR); part -1 = none.
 INSERT INTO cars VALUES ('player1',0,-1,-1,-1,-1,-1,-1,'1 1 1',90,20,8,800,0,0,0,0), ('player1',5,-1,-1,-1,-1,-1,-1,'1 1 1',100,24,9,900,0,0,0,0);
 -- upgrade table: stat values and cost of each level.

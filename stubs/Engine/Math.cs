@@ -147,6 +147,13 @@ namespace UnityEngine
 		public Vector3 point { get; private set; }
 	}
 
+	// What the physics hands OnCollisionEnter: the contacts, the receiver's collider as thisCollider.
+	public class Collision
+	{
+		public ContactPoint[] contacts;
+		public Collision(params ContactPoint[] contacts) { this.contacts = contacts; }
+	}
+
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;

@@ -202,6 +202,15 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
+
+		// On active objects, this one first, then its children depth first.
+		public Component[] GetComponentsInChildren(Type type)
+		{
+			List<Component> found = new List<Component>();
+			if (gameObject.active) foreach (Component c in m_GameObject.m_Components) if (type.IsInstanceOfType(c)) found.Add(c);
+			foreach (Transform child in transform.Children()) found.AddRange(child.GetComponentsInChildren(type));
+			return found.ToArray();
+		}
 	}
 
 	public class Transform : Component, IEnumerable

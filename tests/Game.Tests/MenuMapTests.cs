@@ -77,6 +77,8 @@ public class MenuMapTests
 			wheel.m_ButtonPos[i].transform.position = new Vector3(0, 116 - 58 * i, 0);
 			wheel.m_Buttons[i] = Child(null, "Button" + i);
 			buttons[i] = Child(wheel.m_Buttons[i], "Face").AddComponent<Button>();
+			buttons[i].m_Highlight = Child(buttons[i].gameObject, "Light");
+			buttons[i].m_Highlight.AddComponent<UISprite>().enabled = false;
 		}
 		wheel.ShowAllButtons();
 		return wheel;
@@ -97,6 +99,7 @@ public class MenuMapTests
 		wheel.Move(60);
 		Assert.Same(buttons[3].gameObject, wheel.GetMainSelectedBtn());
 		Assert.True(buttons[3].m_IsOn);
+		Assert.Single(buttons, b => b.m_Highlight.active && b.m_Highlight.GetComponent<UISprite>().enabled);
 		Assert.Same(buttons[0].transform.parent.gameObject, wheel.m_Buttons[4]);
 		Assert.True(wheel.m_Buttons[4].active);
 		Assert.Equal(0f, wheel.m_Buttons[2].transform.position.y, 3);

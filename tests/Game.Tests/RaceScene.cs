@@ -33,6 +33,7 @@ public static class RaceScene
 			car.transform.position = new Vector3(0, 0, 10 - i * 3);
 			car.AddComponent<CarControl>();
 			car.AddComponent<CarGameLogic>().m_isMyCar = i == 0;
+			car.AddComponent<CarExternalInputAI>();
 			car.transform.parent.gameObject.SetActiveRecursively(false);
 		}
 		Object.DontDestroyOnLoad(Make("/LoadedStage/Map"));
@@ -74,6 +75,27 @@ public static class RaceScene
 		foreach (string name in new[] { "Offset_Clear", "Offset_Failed" })
 			Make(Dlg + name);
 		return main;
+	}
+
+	// The mission list scene: MissionMode holding `count` items.
+	public static MissionMode MissionList(int count)
+	{
+		MissionMode list = Add<MissionMode>("/MissionMode");
+		for (int i = 1; i <= count; i++)
+		{
+			string path = "/MissionMode/Item" + i + "/";
+			MissionItem item = Add<MissionItem>(path.TrimEnd('/'));
+			item.m_Target = list.gameObject;
+			item.m_EpisodeBar = Add<UISprite>(path + "Bar");
+			item.m_Episode10 = Add<UISprite>(path + "Ten");
+			item.m_Episode1 = Add<UISprite>(path + "One");
+			item.m_MissionImage = Add<UISprite>(path + "Image");
+			item.m_MissionState = Add<UISprite>(path + "State");
+			item.m_MissionTitle = Add<UILabel>(path + "Title");
+			item.m_MissionTitleShadow = Add<UILabel>(path + "Shadow");
+			item.m_SocialMark = Make(path + "Social");
+		}
+		return list;
 	}
 
 	public static MSpeedGameMain Speed()

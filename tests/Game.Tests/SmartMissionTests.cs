@@ -82,7 +82,12 @@ public class SmartMissionTests : IDisposable
 		main.m_QuizBox.transform.Cast<Transform>().Single(t => t.name.StartsWith("Quiz_Answer_")).SendMessage("OnTriggerEnter", Body(car));
 	}
 
-	void Hit(string rival) { main.HitUpdate(new ContactPoint(Body(main.myCar), Body(Car(rival)), Vector3.zero)); }
+	// The player's car bumps the rival: the physics tells both cars.
+	void Bump(GameObject rival)
+	{
+		main.myCar.SendMessage("OnCollisionEnter", new Collision(new ContactPoint(Body(main.myCar), Body(rival), Vector3.zero)));
+		rival.SendMessage("OnCollisionEnter", new Collision(new ContactPoint(Body(rival), Body(main.myCar), Vector3.zero)));
+	}
 
 	[Fact]
 	public void AQuizAnsweredByThePlayerClearsTheCoinMission()
@@ -91,7 +96,7 @@ public class SmartMissionTests : IDisposable
 		db.MissionFailed(Session.UserId, 2);
 		Race(2);
 		main.m_MunjeCountLimit = 2;
-		Assert.Equal("1/5", Label(RaceScene.Ui + "Anchor - Top/QuizNumber"));
+		Assert.Equal("1/8", Label(RaceScene.Ui + "Anchor - Top/QuizNumber"));
 		Assert.Single(main.m_MiniMap.m_Answers);
 		Answer(main.myCar);
 		Assert.True(main.m_QuizO.active);
@@ -125,13 +130,14 @@ public class SmartMissionTests : IDisposable
 	[InlineData(8, 0, 0, 0, 1, true, false)]
 	[InlineData(14, 0, 0, 0, 2, true, true)]
 	[InlineData(14, 0, 0, 0, 1, false, false)]
+	[InlineData(19, 7, 0, 0, 0, true, true)]
 	public void EachCriterionDecidesTheResult(int no, int mine, int theirs, int hits, int steals, bool clear, bool over)
 	{
 		Race(no);
 		string[] rivals = { "AI1", "볼트", "레이비" };
 		for (int i = 0; i < mine + theirs; i++) { Answer(i < mine ? main.myCar : Car(rivals[i - mine])); Engine.Run(4.1f); }
-		for (int i = 0; i < hits; i++) { Hit(no == 6 ? "볼트" : "레이비"); Engine.Run(3.1f); }
-		for (int i = 0; i < steals; i++) main.SteelCoin(1);
+		for (int i = 0; i < hits; i++) { Bump(Car(no == 6 ? "볼트" : "레이비")); Engine.Run(3.1f); }
+		for (int i = 0; i < steals; i++) Bump(main.Cars.Cast<GameObject>().First(c => c != main.myCar && Coins(c) > 0));
 		Assert.Equal(over, main.m_GameOver);
 		Assert.Equal(clear, main.checkMissionClear());
 		Assert.Empty(Engine.Exceptions);
@@ -141,13 +147,13 @@ public class SmartMissionTests : IDisposable
 	public void OnlyHitsOnTheMissionsRivalCountAndThoseThreeSecondsApart()
 	{
 		Race(6);
-		Hit("AI1");
-		Hit("볼트");
+		Bump(Car("AI1"));
+		Bump(Car("볼트"));
 		Engine.Run(2.9f);
-		Hit("볼트");
+		Bump(Car("볼트"));
 		Assert.Equal("볼트 충돌 1/2", Label(RaceScene.Ui + "Anchor - TopLeft/MissionText"));
 		Engine.Run(0.2f);
-		Hit("볼트");
+		Bump(Car("볼트"));
 		Assert.Equal("볼트 충돌 2/2", Label(RaceScene.Ui + "Anchor - TopLeft/MissionText"));
 	}
 
@@ -183,7 +189,7 @@ public class SmartMissionTests : IDisposable
 		Engine.Run(2);
 		Assert.False(main.QuizNumber.active);
 		Engine.Run(4.1f);
-		Assert.Equal("2/5", Label(RaceScene.Ui + "Anchor - Top/QuizNumber"));
+		Assert.Equal("2/8", Label(RaceScene.Ui + "Anchor - Top/QuizNumber"));
 		Assert.Equal(0, main.rank.GetLocalUserCoin());
 	}
 }

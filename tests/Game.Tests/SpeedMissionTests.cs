@@ -44,24 +44,42 @@ public class SpeedMissionTests : IDisposable
 
 	void Finish(GameObject car) { for (int i = 0; i < 3; i++) RaceScene.Lap(car); }
 
+	// The mission list scene over the stage the menu kept; its items fill on Start.
+	MissionItem[] MissionList()
+	{
+		LoadingHost.Register();
+		Engine.RegisterLevel("MissionMode", () => RaceScene.MissionList(5));
+		Engine.Build(() => { LoadingHost.BuildStage(); UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("LoadedStage")); });
+		Application.LoadLevel("MissionMode");
+		return Items();
+	}
+
+	static MissionItem[] Items()
+	{
+		Engine.Step();
+		Engine.Step();
+		return GameObject.Find("/MissionMode").GetComponent<MissionMode>().GetComponentsInChildren(typeof(MissionItem)).Cast<MissionItem>().ToArray();
+	}
+
+	// The click on mission `no`, then the Loading scene up to the race scene.
+	void Play(MissionItem[] items, int no, string scene)
+	{
+		int loads = Engine.LoadedLevels.Count;
+		items[no - 1].SendMessage("OnClick");
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Skip(loads).Contains(scene), 10));
+		Engine.Step();
+	}
+
 	[Fact]
-	public void AClearedMissionRunsFromItsListItemToTheReward()
+	public void TheMissionListRunsEachMissionFromItsItemOnItsOwnStage()
 	{
 		db.UpdateKPointExp(Session.UserId, 5000, 60);
-		MissionItem item = null;
-		Engine.Build(() => {
-			item = new GameObject("Item").AddComponent<MissionItem>();
-			item.m_SocialMark = new GameObject("Social");
-			item.m_Target = new GameObject("MissionMode");
-			item.m_Target.AddComponent<MissionMode>();
-			item.m_MissionNo = 1;
-		});
-		item.SendMessage("OnClick");
-		Engine.Step();
-		Assert.Equal("Loading", Engine.LoadedLevels.Last());
+		MissionItem[] items = MissionList();
+		Assert.Equal(new[] { "list_speed_dream_on", "list_smart_exciting_off" }, items.Take(2).Select(i => i.m_MissionImage.spriteName));
+		Assert.Equal(new[] { "한 바퀴를 완주하세요", "icon_lock" }, new[] { items[0].m_MissionTitle.text, items[1].m_MissionState.spriteName });
+		Play(items, 1, "MSpeed");
 		Assert.Equal(new object[] { 1, "Dream", 0, "MSpeed" }, new[] { "MissionNo", "selectedStage", "selectedMode", "nextScene" }.Select(shared.getData));
 
-		Race(1, 1, false);
 		Engine.Run(3.1f);
 		Assert.Equal(0f, Time.timeScale);
 		main.OnMissionTipNextClick();
@@ -82,6 +100,30 @@ public class SpeedMissionTests : IDisposable
 		Assert.Equal(new object[] { "2", 5300, 110 }, new[] { "mission", "kpoint", "exp" }.Select(User));
 		Assert.True(Sent());
 		Assert.Equal("2", server.UserInfo[Session.UserId]["mission"]);
+
+		main.OnMissionClearOKClick();
+		items = Items();
+		Assert.Equal("list_smart_exciting_on", items[1].m_MissionImage.spriteName);
+		Play(items, 2, "MSmart");
+		Assert.Equal("Exciting", Engine.LoadedLevels.SkipWhile(l => l != "MSpeed").Last(LoadingHost.Stages.Contains));
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>(), t => t.name == "LoadedStage");
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	// Mission 5 (win/bolt, joinAI "bolt:5"), tried before: its rider races on SportageR in the last place.
+	[Fact]
+	public void TheWinMissionsRiderRacesAndThePlayerWhoBeatsItClears()
+	{
+		for (int i = 1; i < 5; i++) db.MissionPassed(Session.UserId, i);
+		db.MissionFailed(Session.UserId, 5);
+		Play(MissionList(), 5, "MSpeed");
+		GameObject rider = GameObject.Find("/LoadedCar/볼트/Car");
+		Assert.Equal(new object[] { 2, new Vector3(4, 0, -18) }, new object[] { rider.GetComponent<CarGameLogic>().m_Type, rider.transform.position });
+		Assert.Single(Engine.LoadedLevels.SkipWhile(l => l != "Loading"), "SportageR");
+		Engine.Run(6.2f);
+		Finish(main.myCar);
+		Engine.Run(4.1f);
+		Assert.Equal("6", User("mission"));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -97,9 +139,14 @@ public class SpeedMissionTests : IDisposable
 		Assert.Equal("7 1", User("mission"));
 		Assert.True(Sent());
 
+		// The rivals stand still through the intro and the 3-2-1.
 		main.OnMissionFailedRetryClick();
-		Engine.Run(6.2f);
+		Engine.Run(5.9f);
+		CarExternalInputAI[] rivals = main.Cars.Cast<GameObject>().Where(c => c != main.myCar).Select(c => c.GetComponent<CarExternalInputAI>()).ToArray();
+		Assert.DoesNotContain(rivals, r => r.m_Drive);
+		Engine.Run(0.3f);
 		Assert.True(main.myCarControl.readUserInput);
+		Assert.All(rivals, r => Assert.True(r.m_Drive));
 		Assert.Equal(0, main.myCar.GetComponent<CarGameLogic>().lapcount);
 		Assert.Null(main.myCar.GetComponent<CarExternalInputAI>());
 		Assert.Empty(Engine.Exceptions);
@@ -154,6 +201,7 @@ public class SpeedMissionTests : IDisposable
 	[InlineData(21, 5000, false)]
 	public void TheLastMissionsFirstClearGivesTheAllClearBonus(int current, int kpoint, bool allClear)
 	{
+		Assert.Equal("MSpeed", ((Hashtable)db.GetMissionList()[19])["scene"]);
 		Race(20, current, false);
 		main.OnMissionClearOKClick();
 		Engine.Step();
@@ -168,16 +216,9 @@ public class SpeedMissionTests : IDisposable
 	public void MissionItemNamesItsSprites(int no, bool active, params string[] sprites)
 	{
 		MissionItem item = null;
-		UISprite[] s = null;
-		Engine.Build(() => {
-			item = new GameObject().AddComponent<MissionItem>();
-			s = Enumerable.Range(0, 5).Select(i => new GameObject().AddComponent<UISprite>()).ToArray();
-			item.m_EpisodeBar = s[0]; item.m_Episode10 = s[1]; item.m_Episode1 = s[2]; item.m_MissionImage = s[3]; item.m_MissionState = s[4];
-			item.m_MissionTitle = item.m_MissionTitleShadow = new GameObject().AddComponent<UILabel>();
-			item.m_SocialMark = new GameObject();
-		});
+		Engine.Build(() => item = (MissionItem)RaceScene.MissionList(1).GetComponentsInChildren(typeof(MissionItem))[0]);
 		item.SetItem("Title", no, "m", false, "clear", active);
-		Assert.Equal(sprites, s.Select(x => x.spriteName));
+		Assert.Equal(sprites, new[] { item.m_EpisodeBar, item.m_Episode10, item.m_Episode1, item.m_MissionImage, item.m_MissionState }.Select(x => x.spriteName));
 		Assert.False(item.m_SocialMark.active);
 	}
 

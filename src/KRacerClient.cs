@@ -9,7 +9,8 @@ using System.Threading;
 // Client of the lounge and of a game (room) server; replies come on socket threads and reach the
 // lobby from Update. A quick match (useQuickSpeed/useQuickSmart set) goes on from the lounge by the
 // lobby's UpdateLoungeHostList; else (Online button) it connects to the lounge's game server and
-// shows its rooms by UpdateOnlineHostList.
+// shows its rooms by UpdateOnlineHostList. StartLoungeClient clears both flags of an earlier quick
+// match; the Quick button sets one right after it.
 [System.Serializable]
 public class KRacerClient : MonoBehaviour
 {
@@ -37,7 +38,12 @@ public class KRacerClient : MonoBehaviour
 	}
 
 	public virtual void setUserId(string id) { m_UserId = id; }
-	public virtual void StartLoungeClient() { m_Lounge = Open(m_LoungeIP, m_LoungePort, "L"); }
+	public virtual void StartLoungeClient()
+	{
+		m_SharedData.removeData("useQuickSpeed");
+		m_SharedData.removeData("useQuickSmart");
+		m_Lounge = Open(m_LoungeIP, m_LoungePort, "L");
+	}
 	public virtual void StartClient() { m_Game = Open(remoteIP, (int)remotePort, "G"); }
 	public virtual void GetGServerInfo() { Send(m_Lounge, "GSERVER"); }
 

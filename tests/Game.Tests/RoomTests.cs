@@ -69,6 +69,7 @@ public class RoomTests : IDisposable
 		Open();
 		lobby.OnWiFiBtnClick();
 		Assert.True(Listed("4/4"));
+		Assert.Equal(new[] { false, true }, lobby.m_WaitingRoomList.m_Titles.Select(t => t.active));
 		WaitingRoomListItem item = Item(0);
 		Assert.Equal(new object[] { nick, "list_speed_dream_on", "127.0.0.1", Network.player.port },
 			new object[] { item.m_HostID.text, item.m_Mode.spriteName, item.m_IP, item.m_Port });
@@ -106,6 +107,12 @@ public class RoomTests : IDisposable
 		Assert.Equal(smart ? "1" : "2", speed[7]);
 		Assert.Equal(smart ? 2 : 1, lounge.Rooms.Count);
 		Assert.Equal(smart ? "list_smart_circus_on" : "list_speed_dream_on", lounge.Rooms.Last()[5]);
+		// Out of the room and back in the lobby, the Online button shows the room list.
+		SMUtil.DestroyNetConnection();
+		Open();
+		lobby.OnOnlineBtnClick();
+		Assert.True(Engine.RunUntil(() => Item(0) != null && lobby.m_WaitingRoomList.m_Titles[0].active));
+		Assert.Single(Engine.LoadedLevels, "MultiRoomOnline");
 		Assert.Empty(Engine.Exceptions);
 	}
 

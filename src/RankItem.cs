@@ -4,9 +4,9 @@
 [System.Serializable]
 public class RankItem {
 	public int listIndex;
-	public int rank;
+	public int rank = -1;
 	public int carID;
-	public string userID;
+	public string userID = "";
 	public int userWin;
 	public int userLose;
 

@@ -86,7 +86,7 @@ namespace GameServer
         {
             List<string[]> ranked = Ranked();
             string id = q["id"];
-            string nick = Ranks.Where(r => r[0] == id).Select(r => r[1]).FirstOrDefault() ?? id;
+            string nick = Ranks.Where(r => r[0] == id).Select(r => r[1]).FirstOrDefault() ?? UserInfo.GetValueOrDefault(id ?? "")?["nickname"] ?? id;
             bool known = ranked.Any(r => r[0] == id) || (id != null && UserInfo.ContainsKey(id));
             switch (page)
             {
@@ -97,13 +97,14 @@ namespace GameServer
                 case "getRankNum": return ranked.Count.ToString();
                 case "getRankByID": return (ranked.FindIndex(r => r[0] == id) + 1).ToString();
                 case "getAward":
-                    // Per month: its top three, then the player's own row ("-" when absent).
+                    // Per month: places 1 to 3 (blank where no one placed), then the player's own row ("-" when absent).
                     StringBuilder sb = new StringBuilder();
                     foreach (string month in Awards.Select(a => a[0]).Distinct().OrderBy(m => m))
                     {
                         List<string[]> rows = Awards.Where(a => a[0] == month).OrderBy(a => int.Parse(a[1])).ToList();
                         string[] mine = rows.Find(a => a[2] == nick) ?? new[] { month, "0", "-", "0", "0", "0" };
-                        foreach (string[] a in rows.Take(3).Append(mine))
+                        string[] blank = { month, "0", "", "0", "0", "0" };
+                        foreach (string[] a in Enumerable.Range(1, 3).Select(k => rows.Find(r => int.Parse(r[1]) == k) ?? blank).Append(mine))
                             sb.Append(string.Join(":", a.Skip(1)) + ":" + month + ";");
                     }
                     return sb.ToString();

@@ -132,12 +132,16 @@ public class LobbyTests : IDisposable
 	[Fact]
 	public void AwardsAreFiledByMonthAndLastMonthPopsUpOnce()
 	{
-		string last = DateTime.Now.AddMonths(-1).ToString("yyyyMM");
 		int month = DateTime.Now.AddMonths(-1).Month;
-		foreach (string row in new[] { "1|Speedy|3|40|2", "2|Nitro|4|30|5", "3|Comet|1|20|9", "4|레이서|0|15|6" })
-			server.Awards.Add((last + "|" + row).Split('|'));
+		void Award(int ago, params string[] rows) { foreach (string row in rows) server.Awards.Add((DateTime.Now.AddMonths(-ago).ToString("yyyyMM") + "|" + row).Split('|')); }
+		Award(1, "1|Speedy|3|40|2", "2|Nitro|4|30|5", "3|Comet|1|20|9", "4|레이서|0|15|6");
 		// This month the player leads: that row must not land in last month's own slot.
-		server.Awards.Add((DateTime.Now.ToString("yyyyMM") + "|1|레이서|0|9|1").Split('|'));
+		Award(0, "1|레이서|0|9|1");
+		// Two months ago only two placed, three months ago no one. The player has no rank row now;
+		// the server knows its nickname from the user info it was sent.
+		Award(2, "1|Nitro|4|9|1", "2|Comet|1|8|2");
+		Ranks(-1);
+		server.UserInfo["player1"] = System.Web.HttpUtility.ParseQueryString("nickname=레이서");
 		Open();
 		Click(lobby.m_ChallengeBtn, lobby.m_ChallengeRankPanel);
 		Assert.True(lobby.m_ChallengeRankPop.active);
@@ -152,7 +156,10 @@ public class LobbyTests : IDisposable
 		Click(lobby.m_ChallengeBtn, lobby.m_ChallengeRankPanel);
 		Assert.False(lobby.m_ChallengeRankPop.active);
 		Click(lobby.m_AwardBtn, lobby.m_AwardPanel);
-		Assert.Equal(new[] { "Speedy", "Nitro", "Comet" }, Rows(lobby.m_AwardPanel.transform.GetChild(month - 1).gameObject).Select(r => r.m_UserName.text));
+		string[] Page(int ago) => Rows(lobby.m_AwardPanel.transform.GetChild(DateTime.Now.AddMonths(-ago).Month - 1).gameObject).SelectMany(r => new[] { r.m_Rank.text, r.m_UserName.text }).ToArray();
+		Assert.Equal(new[] { "1", "Speedy", "2", "Nitro", "3", "Comet" }, Page(1));
+		Assert.Equal(new[] { "1", "Nitro", "2", "Comet", "-", "" }, Page(2));
+		Assert.Equal(new[] { "-", "", "-", "", "-", "" }, Page(3));
 		Assert.Equal(385 * (month - 1), lobby.m_AwardPanel.transform.localPosition.y);
 	}
 

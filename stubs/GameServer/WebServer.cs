@@ -17,7 +17,7 @@ namespace GameServer
     {
         public int Port;
         public List<string[]> Ranks = new List<string[]>();   // name, nickname, carId, win, lose
-        public List<string[]> Awards = new List<string[]>();  // yyyymm, rank, nickname, carId, win, lose
+        public List<string[]> Awards = new List<string[]>();  // yyyymm, rank, name, nickname, carId, win, lose
         public Dictionary<string, string> Events = new Dictionary<string, string>(); // day of week -> "type:count:kpoint:exp"
         public Dictionary<string, string> Settings = new Dictionary<string, string>(); // pinglimit, challenge, bonus
         public Dictionary<string, NameValueCollection> UserInfo = new Dictionary<string, NameValueCollection>();
@@ -86,7 +86,6 @@ namespace GameServer
         {
             List<string[]> ranked = Ranked();
             string id = q["id"];
-            string nick = Ranks.Where(r => r[0] == id).Select(r => r[1]).FirstOrDefault() ?? UserInfo.GetValueOrDefault(id ?? "")?["nickname"] ?? id;
             bool known = ranked.Any(r => r[0] == id) || (id != null && UserInfo.ContainsKey(id));
             switch (page)
             {
@@ -102,10 +101,10 @@ namespace GameServer
                     foreach (string month in Awards.Select(a => a[0]).Distinct().OrderBy(m => m))
                     {
                         List<string[]> rows = Awards.Where(a => a[0] == month).OrderBy(a => int.Parse(a[1])).ToList();
-                        string[] mine = rows.Find(a => a[2] == nick) ?? new[] { month, "0", "-", "0", "0", "0" };
-                        string[] blank = { month, "0", "", "0", "0", "0" };
+                        string[] mine = rows.Find(a => a[2] == id) ?? new[] { month, "0", "", "-", "0", "0", "0" };
+                        string[] blank = { month, "0", "", "", "0", "0", "0" };
                         foreach (string[] a in Enumerable.Range(1, 3).Select(k => rows.Find(r => int.Parse(r[1]) == k) ?? blank).Append(mine))
-                            sb.Append(string.Join(":", a.Skip(1)) + ":" + month + ";");
+                            sb.Append(a[1] + ":" + string.Join(":", a.Skip(3)) + ":" + month + ";");
                     }
                     return sb.ToString();
                 case "getTodayEvent":

@@ -134,14 +134,12 @@ public class LobbyTests : IDisposable
 	{
 		int month = DateTime.Now.AddMonths(-1).Month;
 		void Award(int ago, params string[] rows) { foreach (string row in rows) server.Awards.Add((DateTime.Now.AddMonths(-ago).ToString("yyyyMM") + "|" + row).Split('|')); }
-		Award(1, "1|Speedy|3|40|2", "2|Nitro|4|30|5", "3|Comet|1|20|9", "4|레이서|0|15|6");
+		Award(1, "1|speedy|Speedy|3|40|2", "2|nitro|Nitro|4|30|5", "3|comet|Comet|1|20|9", "4|player1|레이서|0|15|6");
 		// This month the player leads: that row must not land in last month's own slot.
-		Award(0, "1|레이서|0|9|1");
-		// Two months ago only two placed, three months ago no one. The player has no rank row now;
-		// the server knows its nickname from the user info it was sent.
-		Award(2, "1|Nitro|4|9|1", "2|Comet|1|8|2");
+		Award(0, "1|player1|레이서|0|9|1");
+		// Two months ago only two placed, three months ago no one. The player has no rank row now.
+		Award(2, "1|nitro|Nitro|4|9|1", "2|comet|Comet|1|8|2");
 		Ranks(-1);
-		server.UserInfo["player1"] = System.Web.HttpUtility.ParseQueryString("nickname=레이서");
 		Open();
 		Click(lobby.m_ChallengeBtn, lobby.m_ChallengeRankPanel);
 		Assert.True(lobby.m_ChallengeRankPop.active);

@@ -57,12 +57,12 @@ public class CarGameLogic : MonoBehaviour {
 		}
 	}
 
-	// The physics' message. A hit mission hands the first contact to the race main; in a quiz race the
-	// player's car takes a coin from a car that carries one.
+	// The physics' message. A hit mission hands the first contact with a car to the race main; in a quiz
+	// race the player's car takes a coin from a car that carries one. Once the race is over, nothing counts.
 	public virtual void OnCollisionEnter(Collision collision)
 	{
 		SmartGameMain smartGameMain = speedGameMain as SmartGameMain;
-		if(!smartGameMain)
+		if(!smartGameMain || m_GameClear || !collision.contacts[0].otherCollider.CompareTag("Player"))
 			return;
 		if(m_MissionHit)
 			smartGameMain.HitUpdate(collision.contacts[0]);

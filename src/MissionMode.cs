@@ -31,6 +31,9 @@ public class MissionMode : MonoBehaviour {
 		GameObject shared = GameObject.Find("/SharedData");
 		SharedData sharedData = shared.GetComponent(typeof(SharedData)) as SharedData;
 		kRacingDB database = shared.GetComponent(typeof(kRacingDB)) as kRacingDB;
+		// A locked mission, past the player's current one, is not played.
+		if(no > int.Parse(database.GetCurrentMission(sharedData.getData("Name") as string).Split(' ')[0]))
+			return;
 		Hashtable mission = database.GetMissionList()[no-1] as Hashtable;
 		sharedData.setData("MissionNo", no);
 		sharedData.setData("selectedStage", mission["stage"]);

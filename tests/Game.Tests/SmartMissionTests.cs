@@ -157,6 +157,29 @@ public class SmartMissionTests : IDisposable
 		Assert.Equal("볼트 충돌 2/2", Label(RaceScene.Ui + "Anchor - TopLeft/MissionText"));
 	}
 
+	// A wall is no car, and a car whose race is over takes no more hits: the failed result stands.
+	[Fact]
+	public void ContactsWithTheTrackOrAfterTheEndCountNothing()
+	{
+		for (int i = 1; i < 12; i++) db.MissionPassed(Session.UserId, i);
+		Race(12);
+		main.m_MunjeCountLimit = 1;
+		Collider rail = RaceScene.Add<Collider>("/LoadedStage/Rail");
+		main.myCar.SendMessage("OnCollisionEnter", new Collision(new ContactPoint(Body(main.myCar), rail, Vector3.zero)));
+		Bump(Car("레이비"));
+		Engine.Run(3.1f);
+		Bump(Car("레이비"));
+		Answer(Car("AI1"));
+		Assert.True(main.m_GameOver);
+		Engine.Run(3.1f);
+		Bump(Car("레이비"));
+		Assert.Equal("레이비 충돌 2/3", Label(RaceScene.Ui + "Anchor - TopLeft/MissionText"));
+		Engine.Run(5.1f);
+		Assert.True(GameObject.Find(RaceScene.Dlg + "Offset_Failed") != null);
+		Assert.Equal(new object[] { "12 1", 5000 }, new[] { "mission", "kpoint" }.Select(k => ((Hashtable)db.GetUserInfo(Session.UserId)[0])[k]));
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	// Steal missions give AI cars a coin each up to the target; a retry races the kept cars with
 	// the same coins and the counters back at 0.
 	[Theory]

@@ -77,6 +77,10 @@ public class SpeedMissionTests : IDisposable
 		MissionItem[] items = MissionList();
 		Assert.Equal(new[] { "list_speed_dream_on", "list_smart_exciting_off" }, items.Take(2).Select(i => i.m_MissionImage.spriteName));
 		Assert.Equal(new[] { "한 바퀴를 완주하세요", "icon_lock" }, new[] { items[0].m_MissionTitle.text, items[1].m_MissionState.spriteName });
+		int loads = Engine.LoadedLevels.Count;
+		items[1].SendMessage("OnClick");
+		Engine.Step();
+		Assert.Equal(new object[] { loads, null }, new object[] { Engine.LoadedLevels.Count, shared.getData("MissionNo") });
 		Play(items, 1, "MSpeed");
 		Assert.Equal(new object[] { 1, "Dream", 0, "MSpeed" }, new[] { "MissionNo", "selectedStage", "selectedMode", "nextScene" }.Select(shared.getData));
 

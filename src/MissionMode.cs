@@ -7,6 +7,8 @@ using System.Collections;
 [System.Serializable]
 public class MissionMode : MonoBehaviour {
 
+	int m_CurrentMission;
+
 	// Item k shows mission k: open up to the player's current mission, cleared before it, locked after.
 	public virtual void Start()
 	{
@@ -14,15 +16,15 @@ public class MissionMode : MonoBehaviour {
 		SharedData sharedData = shared.GetComponent(typeof(SharedData)) as SharedData;
 		kRacingDB database = shared.GetComponent(typeof(kRacingDB)) as kRacingDB;
 		ArrayList missions = database.GetMissionList();
-		int current = int.Parse(database.GetCurrentMission(sharedData.getData("Name") as string).Split(' ')[0]);
+		m_CurrentMission = int.Parse(database.GetCurrentMission(sharedData.getData("Name") as string).Split(' ')[0]);
 		Component[] items = GetComponentsInChildren(typeof(MissionItem));
 		for(int i = 0; i < items.Length && i < missions.Count; i++)
 		{
 			Hashtable mission = missions[i] as Hashtable;
 			int no = (int)mission["no"];
 			string image = ((string)mission["scene"]).Substring(1).ToLower() + "_" + ((string)mission["stage"]).ToLower();
-			string state = no < current ? "clear" : (no > current ? "lock" : "");
-			(items[i] as MissionItem).SetItem(((string)mission["comment"]).Split(':')[(int)ChangeLanguagePack.language], no, image, false, state, no <= current);
+			string state = no < m_CurrentMission ? "clear" : (no > m_CurrentMission ? "lock" : "");
+			(items[i] as MissionItem).SetItem(((string)mission["comment"]).Split(':')[(int)ChangeLanguagePack.language], no, image, false, state, no <= m_CurrentMission);
 		}
 	}
 
@@ -32,7 +34,7 @@ public class MissionMode : MonoBehaviour {
 		SharedData sharedData = shared.GetComponent(typeof(SharedData)) as SharedData;
 		kRacingDB database = shared.GetComponent(typeof(kRacingDB)) as kRacingDB;
 		// A locked mission, past the player's current one, is not played.
-		if(no > int.Parse(database.GetCurrentMission(sharedData.getData("Name") as string).Split(' ')[0]))
+		if(no > m_CurrentMission)
 			return;
 		Hashtable mission = database.GetMissionList()[no-1] as Hashtable;
 		sharedData.setData("MissionNo", no);

@@ -354,18 +354,13 @@ public class LoadingMain : MonoBehaviour
         // tip set and every other mode uses the second.
         if(selectedMode.Equals(0) || selectedMode.Equals(2))
         {
-            // Random.value lies in [0,1], so CeilToInt(value*(Length-1)) gives 0 only when value
-            // is exactly 0; with 13 tips, index 0 is almost never chosen, and indexes 1..12 each
-            // cover about 1/12 of the range.
-            randomNumber = (int)Mathf.CeilToInt(UnityEngine.Random.value*(smTipImg.Length-1));
+            randomNumber = UnityEngine.Random.Range(0, smTipImg.Length);
             m_TipSprite.spriteName = smTipImg[randomNumber];
             m_TipString.text = ChangeLanguagePack.GetText(smTipTextType[randomNumber]);
         }
         else
         {
-            // Same rounding as the other branch: with 7 entries the index is 0..6, and 0 comes up
-            // only when value is exactly 0.
-            randomNumber = (int)Mathf.CeilToInt(UnityEngine.Random.value*(spTipImg.Length-1));
+            randomNumber = UnityEngine.Random.Range(0, spTipImg.Length);
             m_TipSprite.spriteName = spTipImg[randomNumber];
             m_TipString.text = ChangeLanguagePack.GetText(spTipTextType[randomNumber]);
         }       

@@ -553,7 +553,7 @@ public class MSmartGameMain : SmartGameMain
 				m_GameOver = true;
 				ActiveChanceMark(0);
 				ActiveCoinMark(0);
-				// This path skips gameClear(), unlike the other immediate-clear paths.
+				gameClear();
 				showResult(true);
 			}
 		}

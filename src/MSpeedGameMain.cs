@@ -239,7 +239,7 @@ public class MSpeedGameMain : SpeedGameMain {
 	public override void Update () {
 		base.Update();
 		
-		if (Input.GetKeyDown (KeyCode.C))
+		if (Input.GetKeyDown (KeyCode.C) && m_TipDlg.active)
 			MissionStart();
 	}
 	

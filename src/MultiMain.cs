@@ -499,10 +499,9 @@ public class MultiMain : MonoBehaviour
 		
 	    //ChangeLanguagePack for Award Panel's Sentence
 	    string[] monthArray = null;
-	    // Only Korean and English month names are defined. monthArray stays null for any other
-	    // language.
+	    // Korean shows month numbers; every other language shows the English month names.
 	    if (ChangeLanguagePack.language == Language.KOR) 	monthArray = new string[]{"1", "2", "3", "4", "5", "6", "7", "8", "9", "10", "11", "12"};
-	    else if (ChangeLanguagePack.language == Language.ENG) monthArray = new string[]{"January", "February", "March", "April", "May", "June", "July", "August", "September", "October", "November", "December"};
+	    else monthArray = new string[]{"January", "February", "March", "April", "May", "June", "July", "August", "September", "October", "November", "December"};
 		for(int i=0; i<m_AwardMonthTitle.Length; i++) 
 		{
 			m_AwardMonthTitle[i].text = string.Format( ChangeLanguagePack.GetText(TextType.MESSAGE110), monthArray[i]);
@@ -707,7 +706,7 @@ public class MultiMain : MonoBehaviour
 				}
 				if(i != cCount)
 				{
-					for( ; i<cCount; i++ ) 
+					for( ; i<cCount; cCount-- ) 
 						if( m_ListGridRoot.transform.GetChild(i) != null)
 							NGUITools.Destroy(m_ListGridRoot.transform.GetChild(i).gameObject);
 				}
@@ -898,7 +897,7 @@ public class MultiMain : MonoBehaviour
 				
 				if(i != cCount)
 				{
-					for( ; i<cCount; i++ ) 
+					for( ; i<cCount; cCount-- ) 
 						if( m_ListGridRoot.transform.GetChild(i) != null)
 							NGUITools.Destroy(m_ListGridRoot.transform.GetChild(i).gameObject);
 				}
@@ -1148,7 +1147,10 @@ public class MultiMain : MonoBehaviour
 			udpConn.connected = true;
 			var connectErr =  Network.Connect(item.m_IP, item.m_Port);
 			if(NetworkConnectionError.NoError != connectErr)
+			{
 				SMDebug.LogWarning("Network.Connect("+ item.m_IP + ":" + item.m_Port.ToString() +"===>" + connectErr.ToString() );
+				OnFailedToConnect(connectErr);
+			}
 		}
 		else // Online
 		{
@@ -1509,6 +1511,8 @@ public class MultiMain : MonoBehaviour
 			for ( i=0 ; i<m_TotalRankPanel.transform.childCount ; i++ )
 				GameObject.Destroy( m_TotalRankPanel.transform.GetChild(i).gameObject );
 			rankObjArray.Clear();
+			// Until the indexed ranking reply comes, the waiting mark stays and no row is drawn.
+			if(totalRankArray.Count == 0) return;
 			
 			// An unranked player is shown the first unitList*2+1 rows, limited to the list size.
 			if(-1 == myRankIndex)
@@ -1649,8 +1653,8 @@ public class MultiMain : MonoBehaviour
 	public virtual void ReloadTotalRankPanel()
 	{
 		// Short lists are fully shown, so they never page. Paging also stays off while the
-		// challenge panel is open.
-		if(rankNum < unitList*2+2 || m_ChallengeRankPanel.active) return;
+		// challenge panel is open, and until the ranks have come.
+		if(rankNum < unitList*2+2 || m_ChallengeRankPanel.active || totalRankArray.Count == 0) return;
 		GameObject item = null;
 		int tmpTBIndex = 0;
 		int i;

@@ -20,6 +20,8 @@ public class MultiRoomPlayerSlot : MonoBehaviour {
 
     public string      m_NetGUID;
 
+    string             m_ReadySpriteName;
+
     /// <summary>
     /// ready is 0 for not ready, above 0 for ready, and 2 marks the room owner, which also swaps
     /// the ready sprite.
@@ -42,11 +44,16 @@ public class MultiRoomPlayerSlot : MonoBehaviour {
         else
             m_Ready = false;
 
+        UISprite readySprite = m_ReadySprite.GetComponent(typeof(UISprite)) as UISprite;
+        if(m_ReadySpriteName == null)
+            m_ReadySpriteName = readySprite.spriteName;
         if( ready == 2)  //방장은 2
         {
-            (m_ReadySprite.GetComponent(typeof(UISprite)) as UISprite).spriteName = "list_bar_master";
+            readySprite.spriteName = "list_bar_master";
             SMDebug.Log("userID : " + userID);
         }
+        else
+            readySprite.spriteName = m_ReadySpriteName;
         m_NetGUID = netGUID;
        
         // Must run after the online slot is activated, since SetReady does nothing while that

@@ -112,6 +112,18 @@ public class LobbyTests : IDisposable
 	}
 
 	[Fact]
+	public void TotalRankOpenedWhileTheRanksLoadShowsThemWhenTheyCome()
+	{
+		Ranks(40);
+		lobby = LobbyScene.Build();
+		replies = lobby.gameObject.AddComponent<LobbyReplies>();
+		// The player presses the tab again and again while the replies come in.
+		Assert.True(Engine.RunUntil(() => { Click(lobby.m_TotalRankBtn, lobby.m_TotalRankPanel.gameObject); return replies.m_Count >= 8; }, 10));
+		AssertWindow(30, 50, 40);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void TotalRankPagesUpAndDown()
 	{
 		Ranks(40);

@@ -136,6 +136,31 @@ public class RoomTests : IDisposable
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void RoomListDropsRoomsThatCloseTogether(bool wifi)
+	{
+		UDPConnection[] hosts = new UDPConnection[3];
+		for (int i = 0; i < 3; i++)
+		{
+			Room("" + i, "list_speed_dream_on", "1");
+			hosts[i] = new GameObject("Host" + i).AddComponent<UDPConnection>();
+			hosts[i].StartServer();
+			hosts[i].updateHostInfo(i + ":69:list_speed_dream_on:0:1");
+		}
+		if (wifi) lobby.OnWiFiBtnClick();
+		else lobby.OnOnlineBtnClick();
+		Assert.True(Engine.RunUntil(() => Item(2) != null));
+		// Two rooms close between two refreshes.
+		lock (lounge) lounge.Rooms.RemoveRange(1, 2);
+		UnityEngine.Object.Destroy(hosts[1].gameObject);
+		UnityEngine.Object.Destroy(hosts[2].gameObject);
+		Assert.True(Engine.RunUntil(() => Item(1) == null));
+		Assert.Equal("0", Item(0).m_HostID.text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	[Fact]
 	public void UnreachableLoungeShowsMessage117()
 	{

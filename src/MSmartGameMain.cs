@@ -89,13 +89,13 @@ public class MSmartGameMain : SmartGameMain
 		{
 			// The labels double as the reward source: MissionResult parses these texts back into
 			// integers, so they must hold plain numbers.
-			m_PointLabel.text = rewardArr2[0].ToString();// 미션 클리어회수에 따른 보상
-			m_ExpLabel.text = rewardArr2[1].ToString();
+			m_PointLabel.text = rewardArr2[0];// 미션 클리어회수에 따른 보상
+			m_ExpLabel.text = rewardArr2[1];
 		}
 		else
 		{	
-			m_PointLabel.text = rewardArr1[0].ToString(); //처음 미션 성공보상
-			m_ExpLabel.text = rewardArr1[1].ToString();
+			m_PointLabel.text = rewardArr1[0]; //처음 미션 성공보상
+			m_ExpLabel.text = rewardArr1[1];
 		}
 		SMDebug.Log(string.Format("Mission Reward Set {0}/{1}",m_PointLabel.text,m_ExpLabel.text));
 		
@@ -169,18 +169,18 @@ public class MSmartGameMain : SmartGameMain
 			m_I_TipImage.spriteName = tmp[0];
 			m_I_TipImage.MakePixelPerfect();
 			
-			m_L_TipDesc.text = ((string)tmp[1]).Split(":"[0])[(int)ChangeLanguagePack.language];
+			m_L_TipDesc.text = tmp[1].Split(":"[0])[(int)ChangeLanguagePack.language];
 			// With more than one tip the button shows the "next" text (47); with a single tip it
 			// shows the closing text (48) at once.
 			if (m_Tips.Length >1)
 			{
-				m_L_TipNext.text = TextList.GetText(47, ChangeLanguagePack.language);
-				m_L_TipNextShadow.text = TextList.GetText(47, ChangeLanguagePack.language);
+				m_L_TipNext.text = TextList.GetText((int)TextType.TIP_NEXT, ChangeLanguagePack.language);
+				m_L_TipNextShadow.text = TextList.GetText((int)TextType.TIP_NEXT, ChangeLanguagePack.language);
 			}
 			else
 			{
-				m_L_TipNext.text = TextList.GetText(48, ChangeLanguagePack.language);
-				m_L_TipNextShadow.text = TextList.GetText(48, ChangeLanguagePack.language);
+				m_L_TipNext.text = TextList.GetText((int)TextType.TIP_START, ChangeLanguagePack.language);
+				m_L_TipNextShadow.text = TextList.GetText((int)TextType.TIP_START, ChangeLanguagePack.language);
 			}
 			// Tip 0 is already shown, so paging starts at index 1.
 			m_TipsNo = 1;
@@ -203,7 +203,7 @@ public class MSmartGameMain : SmartGameMain
 	{
 		base.SetupCar(car);
 		GameObject carObj=car.transform.FindChild("Car").gameObject;
-		CarGameLogic tempCarScript = (CarGameLogic)carObj.GetComponent(typeof(CarGameLogic));
+		CarGameLogic carGameLogic = (CarGameLogic)carObj.GetComponent(typeof(CarGameLogic));
 		
 		// Mission data is reloaded here because SetupCar may run before Start has filled these
 		// fields.
@@ -211,9 +211,6 @@ public class MSmartGameMain : SmartGameMain
 		m_MissionNo = (int)sharedData.getData("MissionNo");
 		userid = (string)sharedData.getData("Name");
 		myNick = (string)sharedData.getData("NickName");
-		
-		Hashtable curUser = (Hashtable)database.GetUserInfo(userid)[0];
-		int cleardMissionNo = UnityBuiltins.parseInt( ((string)curUser["mission"]).Split(" "[0])[0] );
 
 		if(m_MissionNo<1 || m_MissionNo>m_MisssionList.Count)
 			SMDebug.LogError("Wrong MissionNo "+m_MissionNo);
@@ -224,7 +221,7 @@ public class MSmartGameMain : SmartGameMain
 		
 		if(m_Criteria[0] == "hit" || m_Criteria[0] == "hitEnd")
 		{
-			tempCarScript.m_MissionHit = true;
+			carGameLogic.m_MissionHit = true;
 			string joinAi = ( (string)myMission["joinAI"] );
 			// joinAI is "id:...", and only the first "/" entry is used; its nickname is matched
 			// against collision owners in HitUpdate.
@@ -233,7 +230,7 @@ public class MSmartGameMain : SmartGameMain
 			hitAI_Nick = (string)AiInfo["nickname"];
 		}
 		else
-			tempCarScript.m_MissionHit = false;
+			carGameLogic.m_MissionHit = false;
 		
 		// In steal missions each AI car (type 2) starts holding one coin until the target count is
 		// handed out, so there is something to steal. Example: target 3 with four AI cars gives
@@ -242,10 +239,10 @@ public class MSmartGameMain : SmartGameMain
 		{
 			setupCnt++;
 			int steelCoinNoLimit = UnityBuiltins.parseInt( m_Criteria[1] );
-			if(tempCarScript.m_Type == 2 && aiCoin < steelCoinNoLimit)
+			if(carGameLogic.m_Type == 2 && aiCoin < steelCoinNoLimit)
 			{
-				tempCarScript.Beads = 1;
-				tempCarScript.coinParent.increaseCoin(1);
+				carGameLogic.Beads = 1;
+				carGameLogic.coinParent.increaseCoin(1);
 				aiCoin++;
 			}
 		}
@@ -328,10 +325,8 @@ public class MSmartGameMain : SmartGameMain
 	
 	public override void clearMunje(GameObject car)
 	{
-		Transform child;
-		foreach(Transform child_loopVariable in m_QuizBox.transform)
+		foreach(Transform child in m_QuizBox.transform)
 		{
-			child = child_loopVariable;
 			if(child.name.Contains("Quiz_Answer_"))
 			{
 				Destroy(child.gameObject);
@@ -398,8 +393,7 @@ public class MSmartGameMain : SmartGameMain
 			{
 				startTimerStruct timerStruct = new startTimerStruct();
 				timerStruct.TimeLeft= 3;
-				SMTimer timer = SMUtil.MakeTimer(this.gameObject,1,"MunjeClearTimerFire",(object)timerStruct);
-				timerStruct.Timer= timer;
+				timerStruct.Timer= SMUtil.MakeTimer(this.gameObject,1,"MunjeClearTimerFire",timerStruct);
 			}
 		}
 	}
@@ -711,7 +705,6 @@ public class MSmartGameMain : SmartGameMain
 	
 	public override void ResSendUserInfo( string data )
 	{
-		string[] result = data.Split("#"[0]);
 		SMDebug.Log(string.Format("ResSendUserInfo response = {0}",data));
 	}
 	
@@ -770,11 +763,11 @@ public class MSmartGameMain : SmartGameMain
 			m_I_TipImage.spriteName = tmp[0];
 			m_I_TipImage.MakePixelPerfect();
 			
-			m_L_TipDesc.text = ((string)tmp[1]).Split(":"[0])[(int)ChangeLanguagePack.language];
+			m_L_TipDesc.text = tmp[1].Split(":"[0])[(int)ChangeLanguagePack.language];
 			if (m_TipsNo == m_Tips.Length-1)
 			{
-				m_L_TipNext.text = TextList.GetText(48, ChangeLanguagePack.language);
-				m_L_TipNextShadow.text = TextList.GetText(48, ChangeLanguagePack.language);
+				m_L_TipNext.text = TextList.GetText((int)TextType.TIP_START, ChangeLanguagePack.language);
+				m_L_TipNextShadow.text = TextList.GetText((int)TextType.TIP_START, ChangeLanguagePack.language);
 			}
 			m_TipsNo++;
 		}

@@ -49,16 +49,14 @@ public class MSpeedGameMain : SpeedGameMain {
 		base.Start();
 		sharedData.setData("prevLevel","MSpeed");
 		
-		float m_fSB2DRefHeight = (float)Screen.height/800.0f*0.9f <= 1f ? 800.0f : 800.0f/m_GameGui.transform.localScale.x;
-		float m_fRate = m_fSB2DRefHeight/(float)Screen.height;
-		float m_fSB2DRefWidth = (float)Screen.width*m_fRate;
-		float halfHeight = m_fSB2DRefHeight*0.5f;
-		float halfWidth = m_fSB2DRefWidth*0.5f;
+		float refHeight = Screen.height/800.0f*0.9f <= 1f ? 800.0f : 800.0f/m_GameGui.transform.localScale.x;
+		float rate = refHeight/Screen.height;
+		float refWidth = Screen.width*rate;
+		float halfHeight = refHeight*0.5f;
+		float halfWidth = refWidth*0.5f;
 		SMDebug.Log("halfWidth : "+halfWidth);
 		SMDebug.Log("halfWidth : "+halfWidth);
 		
-		float buffX = halfWidth*0.5f;
-		float buffY = halfHeight*0.5f;
 
 		Vector3 pos = new Vector3();
 		pos.z = 5;
@@ -88,19 +86,19 @@ public class MSpeedGameMain : SpeedGameMain {
 		// mission not yet passed and the second for a replay. In each pair the first value goes to
 		// the point label and the second to the exp label.
 		string[] reward = (myMission["reward"] as string).Split("/"[0]);
-		string [] point = reward[0].Split(":"[0]);
-		string [] exp = reward[1].Split(":"[0]);
+		string [] firstReward = reward[0].Split(":"[0]);
+		string [] replayReward = reward[1].Split(":"[0]);
 		
 		// The user's stored mission number is past this one, so this is a replay and gets the
 		// second reward pair. Otherwise the first pair is used and the mission is marked new,
 		// which MissionAllClear depends on.
 		if (currMissionNo > m_MissionNo) {
-			m_PointLabel.text = exp[0].ToString();
-			m_ExpLabel.text = exp[1].ToString();
+			m_PointLabel.text = replayReward[0];
+			m_ExpLabel.text = replayReward[1];
 		}
 		else {
-			m_PointLabel.text = point[0].ToString();
-			m_ExpLabel.text = point[1].ToString();
+			m_PointLabel.text = firstReward[0];
+			m_ExpLabel.text = firstReward[1];
 			isNewMission = true;
 		}
 		
@@ -121,13 +119,13 @@ public class MSpeedGameMain : SpeedGameMain {
 		if(tempCar != null)
 			Destroy(tempCar);
 		
-		m_Mission_Img = (GameObject)GameObject.Find("/InGameUI (2D)/UI Camera/Panel - Game UI/Anchor - Center/Mission_img");
+		m_Mission_Img = GameObject.Find("/InGameUI (2D)/UI Camera/Panel - Game UI/Anchor - Center/Mission_img");
 		if(m_Mission_Img)
 			m_Mission_Img.active = false;
 		else
 			SMDebug.LogWarning("m_Mission_Img(/InGameUI (2D)/UI Camera/Panel - Game UI/Anchor - Center/Mission_img) not exist!");
 		
-		m_MissionBG = (GameObject)GameObject.Find("/InGameUI (2D)/UI Camera/Panel - Game UI/Anchor - TopLeft/MissionBG");
+		m_MissionBG = GameObject.Find("/InGameUI (2D)/UI Camera/Panel - Game UI/Anchor - TopLeft/MissionBG");
 		if(!m_MissionBG)
 			SMDebug.LogWarning("m_MissionBG(/InGameUI (2D)/UI Camera/Panel - Game UI/Anchor - TopLeft/MissionBG) not exist!");
 	
@@ -136,13 +134,13 @@ public class MSpeedGameMain : SpeedGameMain {
 		// first. This throws if MissionBG was not found, even though the lookup above only warns.
 		m_MissionBG.transform.localPosition = pos+new Vector3(80,-3,100);
 	
-		m_ResultWinner = (GameObject)GameObject.Find("/InGameUI (2D)/UI Camera/Panel - Game UI/Anchor - Center/result_clear");
+		m_ResultWinner = GameObject.Find("/InGameUI (2D)/UI Camera/Panel - Game UI/Anchor - Center/result_clear");
 		if(m_ResultWinner)
 			m_ResultWinner.active = false;
 		else
 			SMDebug.LogWarning("m_ResultWinner(/InGameUI (2D)/UI Camera/Panel - Game UI/Anchor - Center/result_clear) not exist!");
 		
-		m_ResultRaceOver = (GameObject)GameObject.Find("/InGameUI (2D)/UI Camera/Panel - Game UI/Anchor - Center/result_failed");
+		m_ResultRaceOver = GameObject.Find("/InGameUI (2D)/UI Camera/Panel - Game UI/Anchor - Center/result_failed");
 		if(m_ResultRaceOver)
 			m_ResultRaceOver.active = false;
 		else
@@ -152,31 +150,31 @@ public class MSpeedGameMain : SpeedGameMain {
 		// the mission has no tips, and CamStartViewFire then skips the guide.
 		m_Tips = (myMission["mis_type"] as string).Split("|"[0]);
 		if (m_Tips[0].Length > 0) {
-			GameObject obj = (GameObject)GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Tip/TipImage/Sprite");
+			GameObject obj = GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Tip/TipImage/Sprite");
 			if(obj)
 				m_I_TipImage = obj.GetComponent(typeof(UISprite)) as UISprite;
 			else
 				SMDebug.LogWarning("(/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Tip/TipImage/Sprite) not exist!");
 			
-			obj = (GameObject)GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Text_Title");
+			obj = GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Text_Title");
 			if(obj)
 				m_L_TipTitle = obj.GetComponent(typeof(UILabel)) as UILabel;
 			else
 				SMDebug.LogWarning("(/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Text_Title) not exist!");
 			
-			obj = (GameObject)GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Text_Desc");
+			obj = GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Text_Desc");
 			if(obj)
 				m_L_TipDesc = obj.GetComponent(typeof(UILabel)) as UILabel;
 			else
 				SMDebug.LogWarning("(/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Text_Desc) not exist!");
 			
-			obj = (GameObject)GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Btn_OK/Label");
+			obj = GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Btn_OK/Label");
 			if(obj)
 				m_L_TipNext = obj.GetComponent(typeof(UILabel)) as UILabel;
 			else
 				SMDebug.LogWarning("(/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Btn_OK/Label) not exist!");
 			
-			obj = (GameObject)GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Btn_OK/Label_Shadow");
+			obj = GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip/Btn_OK/Label_Shadow");
 			if(obj)
 				m_L_TipNextShadow = obj.GetComponent(typeof(UILabel)) as UILabel;
 			else
@@ -192,23 +190,23 @@ public class MSpeedGameMain : SpeedGameMain {
 			
 			m_I_TipImage.spriteName = imageNtext[0];
 			m_I_TipImage.MakePixelPerfect();
-			m_L_TipDesc.text = (imageNtext[1] as string).Split(":"[0])[(int)ChangeLanguagePack.language];
+			m_L_TipDesc.text = imageNtext[1].Split(":"[0])[(int)ChangeLanguagePack.language];
 			// With more than one page the button shows text 47; a single page goes straight to
 			// text 48 for the last page.
 			if (m_Tips.Length > 1) {
-				m_L_TipNext.text = TextList.GetText(47,ChangeLanguagePack.language) ;
-				m_L_TipNextShadow.text = TextList.GetText(47,ChangeLanguagePack.language);
+				m_L_TipNext.text = TextList.GetText((int)TextType.TIP_NEXT,ChangeLanguagePack.language) ;
+				m_L_TipNextShadow.text = TextList.GetText((int)TextType.TIP_NEXT,ChangeLanguagePack.language);
 			}
 			else {
-				m_L_TipNext.text = TextList.GetText(48,ChangeLanguagePack.language);
-				m_L_TipNextShadow.text = TextList.GetText(48,ChangeLanguagePack.language);
+				m_L_TipNext.text = TextList.GetText((int)TextType.TIP_START,ChangeLanguagePack.language);
+				m_L_TipNextShadow.text = TextList.GetText((int)TextType.TIP_START,ChangeLanguagePack.language);
 			}
 
 			// Page 0 is already shown, so the next click starts at page 1.
 			m_TipsNo = 1;
 		}
 		
-		m_TipDlg = (GameObject)GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip");
+		m_TipDlg = GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Tip");
 		if(m_TipDlg)
 			m_TipDlg.SetActiveRecursively(false);
 		else
@@ -224,12 +222,12 @@ public class MSpeedGameMain : SpeedGameMain {
 			m_FinalLap.active = false;
 		}
 		
-		missionClearUI = (GameObject)GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Clear");
+		missionClearUI = GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Clear");
 		if(missionClearUI)
 			missionClearUI.SetActiveRecursively(false);
 		else
 			SMDebug.LogWarning("missionClearUI(/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Clear) not exist!");
-		missionFailedUI = (GameObject)GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Failed");
+		missionFailedUI = GameObject.Find("/UI_Root_2D/Camera/Anchor/ScreenCenter/Offset_Failed");
 		if(missionFailedUI)
 			missionFailedUI.SetActiveRecursively(false);
 		else
@@ -264,8 +262,7 @@ public class MSpeedGameMain : SpeedGameMain {
 	// *** gameTimer ***//
 	public virtual void WaitForGuide () {
 		SMDebug.Log(string.Format("called WaitForGuide()"));
-		string curMis = (string)database.GetCurrentMission(sharedData.getData("Name") as string);
-		string[] mis = curMis.Split(" "[0]);
+		string[] mis = database.GetCurrentMission(sharedData.getData("Name") as string).Split(" "[0]);
 		bool missionRetry = false;
 		// Extra tokens in the stored mission field, or the retry flag, mean the tips were already
 		// seen, so the guide is skipped.
@@ -323,8 +320,7 @@ public class MSpeedGameMain : SpeedGameMain {
 			if (myCar == car) {
 				missionOver();
 				
-				bool clear = checkMissionClear();
-				showResult(clear);
+				showResult(checkMissionClear());
 			}
 		}
 		else
@@ -490,8 +486,6 @@ public class MSpeedGameMain : SpeedGameMain {
 	
 	//MissionMode.cs
 	public override void ResSendUserInfo(string data) {
-		string[] response = data.Split("#"[0]);
-		
 		SMDebug.Log(string.Format("ResSendUserInfo response = {0}",data));
 	}
 	//MissionMode Script
@@ -567,12 +561,12 @@ public class MSpeedGameMain : SpeedGameMain {
 			
 			m_I_TipImage.spriteName = imageNtext[0];
 			m_I_TipImage.MakePixelPerfect();
-			m_L_TipDesc.text = (imageNtext[1] as string).Split(":"[0])[(int)ChangeLanguagePack.language];
+			m_L_TipDesc.text = imageNtext[1].Split(":"[0])[(int)ChangeLanguagePack.language];
 			// When the last page is shown, the button text changes to text 48. One more click
 			// after that closes the dialog and starts the race.
 			if (m_TipsNo == m_Tips.Length-1) {
-				m_L_TipNext.text = TextList.GetText(48,ChangeLanguagePack.language);
-				m_L_TipNextShadow.text = TextList.GetText(48,ChangeLanguagePack.language);
+				m_L_TipNext.text = TextList.GetText((int)TextType.TIP_START,ChangeLanguagePack.language);
+				m_L_TipNextShadow.text = TextList.GetText((int)TextType.TIP_START,ChangeLanguagePack.language);
 			}
 			m_TipsNo++;
 		}

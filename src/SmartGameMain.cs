@@ -108,7 +108,7 @@ public class SmartGameMain : SpeedGameMain {
 		{
 			MainTextFontComponent.text = timerStruct.TimeLeft.ToString();
 			timerStruct.TimeLeft--;
-			timerStruct.Timer = SMUtil.MakeTimer(this.gameObject, 1, "MunjeClearTimerFire", (object)timerStruct);
+			timerStruct.Timer = SMUtil.MakeTimer(this.gameObject, 1, "MunjeClearTimerFire", timerStruct);
 		}
 		else
 		{

@@ -456,8 +456,8 @@ public class MultiMain : MonoBehaviour
 		m_MainCamera.transform.position = cameraPos.position;
 		m_MainCamera.transform.rotation = cameraPos.rotation;
 		Vector3 camNewPosition = m_MainCamera.transform.position + m_MainCamera.transform.right;
-		var xVelocity = m_MainCamera.gameObject.AddComponent(typeof(FlyStraightAnimator)) as FlyStraightAnimator;
-		xVelocity.Set( m_MainCamera.transform.position, camNewPosition, 0.8f) ;
+		var flyAnimator = m_MainCamera.gameObject.AddComponent(typeof(FlyStraightAnimator)) as FlyStraightAnimator;
+		flyAnimator.Set( m_MainCamera.transform.position, camNewPosition, 0.8f) ;
 		
 		// A redirect back to the room list skips the entry UI. It goes to the challenge panel for
 		// online play, or to the Wi-Fi list.
@@ -521,7 +521,6 @@ public class MultiMain : MonoBehaviour
 		}
 		
 		float chalTime = PlayerPrefs.GetFloat("TryChalleneTime");
-		int challengeEvent = PlayerPrefs.GetInt("ChallengeEvent");
 		SMDebug.Log("time("+Time.time+") vs chalTime("+chalTime+")");
 		// A challenge attempt stamped within the last two seconds of game time is resumed by
 		// clicking the challenge button automatically.
@@ -574,8 +573,7 @@ public class MultiMain : MonoBehaviour
 	//For Skybox
 	public virtual void LoadSkyBox(string path)
 	{	
-		var _skybox = Instantiate( Resources.Load(path) ) as Material;
-        RenderSettings.skybox = _skybox;
+        RenderSettings.skybox = Instantiate( Resources.Load(path) ) as Material;
 	}
 	
 	public virtual IEnumerator SpawnCar(Transform parent, string usertype, string username, string carModel, Vector3 spawnPosition, Vector3 spawnRotation)
@@ -953,30 +951,30 @@ public class MultiMain : MonoBehaviour
 			shareData.setData("useONLINE", true);
 			shareData.removeData("useWIFI");
 		}
-		var onlineNetwork = GameObject.Find("/NetConnection");
-		if(null == onlineNetwork)
+		var netConnection = GameObject.Find("/NetConnection");
+		if(null == netConnection)
 		{
-			onlineNetwork = new GameObject("NetConnection");
+			netConnection = new GameObject("NetConnection");
 			
 			m_OnlineNetwork = new GameObject("OnlineNetwork");
 			m_KRacerClient = m_OnlineNetwork.AddComponent(typeof(KRacerClient)) as KRacerClient;
 			m_OnlineNetwork.AddComponent(typeof(NetworkLevelLoad_Online));
 	
-			m_OnlineNetwork.transform.parent = onlineNetwork.transform;
+			m_OnlineNetwork.transform.parent = netConnection.transform;
 			m_KRacerClient.setUserId(m_SharedData.getData("NickName") as string);
 			m_KRacerClient.StartLoungeClient();
 		}
 		else
 		{
-			if(null == onlineNetwork.transform.FindChild("OnlineNetwork"))
+			if(null == netConnection.transform.FindChild("OnlineNetwork"))
 			{
 				m_OnlineNetwork = new GameObject("OnlineNetwork");
 				m_KRacerClient = m_OnlineNetwork.AddComponent(typeof(KRacerClient)) as KRacerClient;
 				m_OnlineNetwork.AddComponent(typeof(NetworkLevelLoad_Online));
 		
-				m_OnlineNetwork.transform.parent = onlineNetwork.transform;
+				m_OnlineNetwork.transform.parent = netConnection.transform;
 			}
-			m_OnlineNetwork = onlineNetwork.transform.FindChild("OnlineNetwork").gameObject;
+			m_OnlineNetwork = netConnection.transform.FindChild("OnlineNetwork").gameObject;
 			m_KRacerClient = m_OnlineNetwork.GetComponent(typeof(KRacerClient)) as KRacerClient;
 		}
 		// The ping limit from the server is passed on before any room actions, whether the client
@@ -1053,9 +1051,9 @@ public class MultiMain : MonoBehaviour
 				
 				MasterServer.updateRate = 1;
 				
-				string userlevel = m_SharedData.getData("NickName") as string;
-				if (((m_SharedData.getData("useQuickSmart") as bool?) ?? false)) udpConn.updateHostInfo(userlevel + ":68:list_smart_circus_on:0:1");
-				else udpConn.updateHostInfo(userlevel + ":69:list_speed_dream_on:0:1");
+				string nickName = m_SharedData.getData("NickName") as string;
+				if (((m_SharedData.getData("useQuickSmart") as bool?) ?? false)) udpConn.updateHostInfo(nickName + ":68:list_smart_circus_on:0:1");
+				else udpConn.updateHostInfo(nickName + ":69:list_speed_dream_on:0:1");
 				udpConn.StartServer();
 				
 				m_SharedData.setData("useWIFI", true);
@@ -1285,31 +1283,31 @@ public class MultiMain : MonoBehaviour
 		//1. Connect to Lounge Server (Copy From OnOnlineBtnClick() )
 		m_SharedData.setData("useONLINE", true);
 		m_SharedData.removeData("useWIFI");
-		var onlineNetwork = GameObject.Find("/NetConnection");
-		if(null == onlineNetwork)
+		var netConnection = GameObject.Find("/NetConnection");
+		if(null == netConnection)
 		{
-			onlineNetwork = new GameObject("NetConnection");
+			netConnection = new GameObject("NetConnection");
 			
 			m_OnlineNetwork = new GameObject("OnlineNetwork");
 			m_KRacerClient = m_OnlineNetwork.AddComponent(typeof(KRacerClient)) as KRacerClient;
 			m_OnlineNetwork.AddComponent(typeof(NetworkLevelLoad_Online));
 	
-			m_OnlineNetwork.transform.parent = onlineNetwork.transform;
+			m_OnlineNetwork.transform.parent = netConnection.transform;
 			m_KRacerClient.pingLimit = m_PingLimit;
 			m_KRacerClient.setUserId(m_SharedData.getData("NickName") as string);
 			m_KRacerClient.StartLoungeClient();
 		}
 		else
 		{
-			if(null == onlineNetwork.transform.FindChild("OnlineNetwork"))
+			if(null == netConnection.transform.FindChild("OnlineNetwork"))
 			{
 				m_OnlineNetwork = new GameObject("OnlineNetwork");
 				m_KRacerClient = m_OnlineNetwork.AddComponent(typeof(KRacerClient)) as KRacerClient;
 				m_OnlineNetwork.AddComponent(typeof(NetworkLevelLoad_Online));
 		
-				m_OnlineNetwork.transform.parent = onlineNetwork.transform;
+				m_OnlineNetwork.transform.parent = netConnection.transform;
 			}
-			m_OnlineNetwork = onlineNetwork.transform.FindChild("OnlineNetwork").gameObject;
+			m_OnlineNetwork = netConnection.transform.FindChild("OnlineNetwork").gameObject;
 			m_KRacerClient = m_OnlineNetwork.GetComponent(typeof(KRacerClient)) as KRacerClient;
 			m_KRacerClient.pingLimit = m_PingLimit;
 		}
@@ -1343,9 +1341,6 @@ public class MultiMain : MonoBehaviour
 	//LastMonth's Rank is under QuickChallenge
 	public virtual void LastMonthRank()
 	{
-		int i = 0;
-		GameObject item = null;
-
 		bool bMyID;
 		int idx;
 		int month;
@@ -1483,15 +1478,14 @@ public class MultiMain : MonoBehaviour
 	
 					// The clip centre follows the panel offset with a fixed -25 bias, so the
 					// selected row stays inside the clipped area.
-					var tmp = item.transform.localPosition.y-25;
 					Vector4 clipRange = ((UIPanel)m_ChallengeRankPanel.GetComponent(typeof(UIPanel))).clipRange;
-					clipRange.y = tmp;
+					clipRange.y = item.transform.localPosition.y-25;
 					((UIPanel)m_ChallengeRankPanel.GetComponent(typeof(UIPanel))).clipRange = clipRange;
 				}
 				((MultiRankItem) item.GetComponent(typeof(MultiRankItem))).SetRankItem((rankArray[i] as RankItem).rank, (rankArray[i] as RankItem).carID, (rankArray[i] as RankItem).userID, (rankArray[i] as RankItem).userWin, (rankArray[i] as RankItem).userLose, bMyID);
 			}
 			
-			month = ((int)PlayerPrefs.GetInt ("ChallengeEvent"));
+			month = PlayerPrefs.GetInt ("ChallengeEvent");
 			if(month > 0)
             {
             	if(m_QuickSpeed)	m_QuickSpeed.SetActiveRecursively(false);
@@ -1593,9 +1587,8 @@ public class MultiMain : MonoBehaviour
 							seekVector3.y = seekPos;
 							m_TotalRankPanel.transform.localPosition = seekVector3;
 	
-							var tmp = item.transform.localPosition.y-25;
 							Vector4 clipRange = m_TotalRankPanel.clipRange;
-							clipRange.y = tmp;
+							clipRange.y = item.transform.localPosition.y-25;
 							m_TotalRankPanel.clipRange = clipRange;
 						}
 						((MultiRankItem) item.GetComponent(typeof(MultiRankItem))).SetRankItem( (totalRankArray[idx] as RankItem).rank, (totalRankArray[idx] as RankItem).carID, (totalRankArray[idx] as RankItem).userID, (totalRankArray[idx] as RankItem).userWin, (totalRankArray[idx] as RankItem).userLose, true);
@@ -1616,13 +1609,13 @@ public class MultiMain : MonoBehaviour
 				{
 					// Children 2..4 of each month page are the three award rows. The first two
 					// children are not rank rows.
-					var panel = (MultiRankItem) m_AwardPanel.transform.GetChild(i).GetChild(j+2).GetComponent(typeof(MultiRankItem));
+					var rankItem = (MultiRankItem) m_AwardPanel.transform.GetChild(i).GetChild(j+2).GetComponent(typeof(MultiRankItem));
 					var itemPosValue = 50 - j*88;
-                  var itemPos = panel.transform.localPosition;
+                  var itemPos = rankItem.transform.localPosition;
                   itemPos.y = itemPosValue;
-                  panel.transform.localPosition = itemPos;
-					bMyID = (object.Equals((awardArray[i * 4 + j] as RankItem).userID, m_SharedData.getData("NickName"))) ? true : false;
-					panel.SetRankItem((awardArray[i * 4 + j] as RankItem).rank, (awardArray[i * 4 + j] as RankItem).carID, (awardArray[i * 4 + j] as RankItem).userID, (awardArray[i * 4 + j] as RankItem).userWin, (awardArray[i * 4 + j] as RankItem).userLose, bMyID);
+                  rankItem.transform.localPosition = itemPos;
+					bMyID = (object.Equals(awardArray[i * 4 + j].userID, m_SharedData.getData("NickName"))) ? true : false;
+					rankItem.SetRankItem(awardArray[i * 4 + j].rank, awardArray[i * 4 + j].carID, awardArray[i * 4 + j].userID, awardArray[i * 4 + j].userWin, awardArray[i * 4 + j].userLose, bMyID);
 				}
 			}
 			

@@ -184,16 +184,16 @@ public class LoadingMain : MonoBehaviour
         if(index < aiPartsSetting.Length)
         {
             string[] tempByStage = aiPartsSetting[index].Split("|"[0]);
-            string[] temp = tempByStage[stage].Split(":"[0]);
+            string[] slotNames = tempByStage[stage].Split(":"[0]);
             // The slot count comes from the setting string; more than five fields would overrun
             // parts and aiPartNames.
-            for(int i=0;i<temp.Length;i++){
+            for(int i=0;i<slotNames.Length;i++){
                 string[]  tmpPart = aiPartNames[i].Split(":"[0]);
                 string[]  tmpNo   = aiPartNo[i].Split(":"[0]);
                 
                 for(int j=0;j<tmpPart.Length;j++){
                     // Names with no match in the slot's list leave the slot at -1.
-                    if(temp[i].Equals(tmpPart[j])){
+                    if(slotNames[i].Equals(tmpPart[j])){
                         parts[i] = int.Parse(tmpNo[j]);
                         break;
                     }
@@ -209,9 +209,9 @@ public class LoadingMain : MonoBehaviour
 		int rand = UnityEngine.Random.Range(0,100);
 		// Always reads lane 0's entry, so every lane gets the same bonus; each row repeats the
 		// same fifth value on all three lanes.
-		var temp = aiPatternByStage[stage].Split("|"[0]);
-		var temp2 = temp[0].Split(","[0]);
-		return int.Parse(temp2[4]);
+		var lanes = aiPatternByStage[stage].Split("|"[0]);
+		var fields = lanes[0].Split(","[0]);
+		return int.Parse(fields[4]);
 	}
 	public virtual int GetAIPattern(int lane, int stage)
 	{
@@ -219,13 +219,13 @@ public class LoadingMain : MonoBehaviour
 		int[] array = new int[4];
 		int select = 0;
 		int sum = 0;
-		var temp = aiPatternByStage[stage].Split("|"[0]);
-		var temp2 = temp[lane].Split(","[0]);
+		var lanes = aiPatternByStage[stage].Split("|"[0]);
+		var weights = lanes[lane].Split(","[0]);
 		// Only the first four comma fields are weights; the fifth is the handling bonus read by
 		// GetAIAddhandling.
 		for(int i=0;i<4;i++)
 		{
-			array[i] = int.Parse(temp2[i]);
+			array[i] = int.Parse(weights[i]);
 			if(i>0)
 			{
 				// Turns the weights into running totals, so array[3] is the sum of all four
@@ -251,8 +251,8 @@ public class LoadingMain : MonoBehaviour
 	}
 	public virtual string GetAIPatternString(int lane, int stage)
 	{
-		var temp = aiPatternByStage[stage].Split("|"[0]);
-		return temp[lane];
+		var lanes = aiPatternByStage[stage].Split("|"[0]);
+		return lanes[lane];
 	}
 	
 	public virtual int Getais_stage(int level)
@@ -279,9 +279,8 @@ public class LoadingMain : MonoBehaviour
 	}
 	public virtual int GetAIais_id(int stage)
 	{	// pick a random ai car
-		var temp = aiTypeByStage[stage].Split(","[0]);
-		var length = temp.Length;
-		return int.Parse(temp[UnityEngine.Random.Range(0,length)]);
+		var ids = aiTypeByStage[stage].Split(","[0]);
+		return int.Parse(ids[UnityEngine.Random.Range(0,ids.Length)]);
 	}
 	
 	public virtual AISetting GetAICarSetting(int level, int lane, int[] exclusive, bool isSmart)
@@ -306,10 +305,10 @@ public class LoadingMain : MonoBehaviour
 		}
 			
 		AISetting setting = new AISetting();
-		var   temp = aiTypeName[ais_id].Split("|"[0]);
+		var   namesByStage = aiTypeName[ais_id].Split("|"[0]);
         setting.ais_id          = ais_id;
 		// The model name comes from aiModelName, not from this display name.
-		setting.ais_name        = temp[stage].Split(":"[0])[(int)ChangeLanguagePack.language];
+		setting.ais_name        = namesByStage[stage].Split(":"[0])[(int)ChangeLanguagePack.language];
 		setting.ais_modelName   = aiModelName[ais_id];
 		setting.ais_parts       = GetAIParts(ais_id, stage);
 		setting.ais_color       = GetAIPartColor(ais_id, stage);
@@ -442,23 +441,23 @@ public class LoadingMain : MonoBehaviour
                 yield return null;
         }
         
-        m_Stage = (GameObject)GameObject.Find("LoadedStage");
+        m_Stage = GameObject.Find("LoadedStage");
         GameObject checkObj;
         int        childCount;
         checkObj = m_Stage.transform.FindChild("Effect").gameObject;     //Effect object find
         childCount = checkObj.transform.GetChildCount();				//Count childs
-        FountainManager m_Fountain = null;
+        FountainManager fountain = null;
         for (int i = 0; i < childCount; i++)
         {
             GameObject obj = checkObj.transform.GetChild(i).gameObject;	
             if (obj.name.Equals("Ef_Event_Fountain_01"))
             {
-                m_Fountain = (FountainManager)obj.GetComponent(typeof(FountainManager));
+                fountain = (FountainManager)obj.GetComponent(typeof(FountainManager));
                 break;
             }
         }
         // Stops the stage fountain while the stage sits behind the loading screen.
-        if(m_Fountain != null) m_Fountain.StopFountain();
+        if(fountain != null) fountain.StopFountain();
 
         checkObj = m_Stage.transform.FindChild("Position").gameObject;    //Position object find
         childCount = checkObj.transform.GetChildCount();				//Count childs

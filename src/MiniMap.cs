@@ -39,10 +39,9 @@ public class MiniMap : MonoBehaviour {
 	
 	public virtual void Start ()
 	{
-		// multiplier is 0.9 at a screen height of about 889 pixels; 800 pixels gives 0.9 and 1000
+		// multiplier is 1 at a screen height of about 889 pixels; 800 pixels gives 0.9 and 1000
 		// gives 1.125.
-		float height = Screen.height*0.5F;
-		float multiplier = (float)Screen.height/800.0F*0.9F;
+		float multiplier = Screen.height/800.0F*0.9F;
 		
 		
 		// Four empty children mark the radar square's corners, so they follow this object's
@@ -250,7 +249,6 @@ public class MiniMap : MonoBehaviour {
 				(m_AnswerTextures[i] as GameObject).transform.rotation = rotation;
 				
 				Vector2 transPos = new Vector2(transform.position.x, transform.position.y );
-				Vector2 curPos = new Vector2();
 				
 				// If the line from the radar centre to the goal crosses an edge, the marker is
 				// moved onto that crossing. Otherwise it stays at the goal position inside the

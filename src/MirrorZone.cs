@@ -35,7 +35,7 @@ public class MirrorZone : MonoBehaviour {
 					cameraControl.SetMirrorMode(mirrorType);
 					
 					// The timer calls MirrorCamMode on this object when it fires.
-					SMTimer timer = SMUtil.MakeTimer( this.gameObject, 3.0F, "MirrorCamMode", null);
+					SMUtil.MakeTimer( this.gameObject, 3.0F, "MirrorCamMode", null);
 				}
 			}
 		}

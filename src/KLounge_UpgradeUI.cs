@@ -39,9 +39,9 @@ public class KLounge_UpgradeUI : MonoBehaviour {
 	
 	/// <summary>
 	/// Per-stat slider ranges, in the same order as the stat keys below (speed, handling, accel,
-	/// armor). The "length" entry is the value at the full end of the bar, not a span.
+	/// armor). The "end" entry is the value at the full end of the bar, not a span.
 	/// </summary>
-	private float[] m_SliderLength = new float[] {145f, 40f, 15f, 1700f};
+	private float[] m_SliderEnd = new float[] {145f, 40f, 15f, 1700f};
 	private float[] m_SliderStart = new float[] {40f, 0f, 0f, 300f};
 	
 	private UnityScript.Lang.Array m_CurValue = new UnityScript.Lang.Array();
@@ -231,7 +231,7 @@ public class KLounge_UpgradeUI : MonoBehaviour {
 			
 			// Maps the stat onto the 0 to 1 slider with a 0.04 offset. Example for speed: (92.5 -
 			// 40) / (145 - 40) + 0.04 = 0.54.
-			m_UpgradeBwSliders[i].sliderValue = (crValue - m_SliderStart[i]) / (m_SliderLength[i] - m_SliderStart[i]) + 0.04f;
+			m_UpgradeBwSliders[i].sliderValue = (crValue - m_SliderStart[i]) / (m_SliderEnd[i] - m_SliderStart[i]) + 0.04f;
 			
 			if ( !m_isUpgraded )
 				m_UpgradeFwSliders[i].sliderValue = m_UpgradeBwSliders[i].sliderValue;

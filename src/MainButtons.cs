@@ -37,18 +37,18 @@ public class MainButtons : MonoBehaviour {
 		float comparisonVal = m_Buttons[2].transform.position.y + moveVal;
 		Transform up = m_ButtonPos[1].transform;
 		Transform down = m_ButtonPos[3].transform;
-		bool movingDown = false;
+		bool movingUp = false;
 		
 		if(moveVal>0)
 			if(comparisonVal >= up.position.y) {
 				RotateIndex(true);
 				return;
-			} else movingDown = true;
+			} else movingUp = true;
 		else
 			if(comparisonVal <= down.position.y) {
 				RotateIndex(false);
 				return;
-			} else movingDown = false;
+			} else movingUp = false;
 		
 		// The lerp fraction is the distance from the centre slot over 58 units, so 29 units of
 		// drag gives 0.5. This assumes the slots are about 58 apart in y.
@@ -61,14 +61,14 @@ public class MainButtons : MonoBehaviour {
 		for(int i=0; i<5; i++){
 			if(i == 0) {
 				if(comparisonVal>=m_ButtonPos[2].transform.position.y) {
-					if(movingDown) m_Buttons[i].SetActiveRecursively(false);
+					if(movingUp) m_Buttons[i].SetActiveRecursively(false);
 					else{
 						m_Buttons[i].transform.position = Vector3.Lerp(m_ButtonPos[0].transform.position, m_ButtonPos[1].transform.position, lerpVal);
 						m_Buttons[i].transform.localScale = Vector3.Lerp(m_ButtonPos[0].transform.localScale, m_ButtonPos[1].transform.localScale, lerpVal);
 					}
 				}
 				else
-					if(movingDown) {
+					if(movingUp) {
 						m_Buttons[i].transform.position = Vector3.Lerp(m_ButtonPos[1].transform.position, m_ButtonPos[0].transform.position, lerpVal);
 						m_Buttons[i].transform.localScale = Vector3.Lerp(m_ButtonPos[1].transform.localScale, m_ButtonPos[0].transform.localScale, lerpVal);
 					}
@@ -80,7 +80,7 @@ public class MainButtons : MonoBehaviour {
 			} else {
 				if(i == 4) {
 					if(comparisonVal>=m_ButtonPos[2].transform.position.y)
-						if(movingDown) {
+						if(movingUp) {
 							m_Buttons[i].transform.position = Vector3.Lerp(m_ButtonPos[4].transform.position, m_ButtonPos[3].transform.position, lerpVal);
 							m_Buttons[i].transform.localScale = Vector3.Lerp(m_ButtonPos[4].transform.localScale, m_ButtonPos[3].transform.localScale, lerpVal);
 						} else {
@@ -89,14 +89,14 @@ public class MainButtons : MonoBehaviour {
 							m_Buttons[i].transform.localScale = Vector3.Lerp(m_ButtonPos[4].transform.localScale, m_ButtonPos[3].transform.localScale, lerpVal);
 						}
 					else
-						if(movingDown) {
+						if(movingUp) {
 							m_Buttons[i].SetActiveRecursively(true);
 							m_Buttons[i].transform.position = Vector3.Lerp(m_ButtonPos[4].transform.position, m_ButtonPos[3].transform.position, lerpVal);
 							m_Buttons[i].transform.localScale = Vector3.Lerp(m_ButtonPos[4].transform.localScale, m_ButtonPos[3].transform.localScale, lerpVal);
 						} else m_Buttons[i].SetActiveRecursively(false);
 				}
 				else {
-					if(movingDown) {
+					if(movingUp) {
 						m_Buttons[i].transform.position = Vector3.Lerp(m_ButtonPos[i].transform.position, m_ButtonPos[i-1].transform.position, lerpVal);
 						m_Buttons[i].transform.localScale = Vector3.Lerp(m_ButtonPos[i].transform.localScale, m_ButtonPos[i-1].transform.localScale, lerpVal);
 					} else {

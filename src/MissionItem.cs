@@ -37,8 +37,7 @@ public class MissionItem : MonoBehaviour {
 		{
 			// 에피소드 바 등록
 			episodeNo = Mathf.CeilToInt((mNo-1)/4+1);
-			string episodeSprite = "bar_episode"+episodeNo;
-			m_EpisodeBar.spriteName = episodeSprite;
+			m_EpisodeBar.spriteName = "bar_episode"+episodeNo;
 		}
 		
 		// 에피소드 번호
@@ -53,14 +52,12 @@ public class MissionItem : MonoBehaviour {
 		m_SocialMark.SetActiveRecursively(isSocial);
 		
 		// 스프라이트 이미지
-		string sprite = "list_"+mImage + ((!active) ? "_off" : "_on");
-		m_MissionImage.spriteName = sprite;
+		m_MissionImage.spriteName = "list_"+mImage + ((!active) ? "_off" : "_on");
 		
 		// 클리어한 상태에 따른 이미지
 		if(mState.Length > 0)
 		{
-			sprite = (!active) ? "icon_lock" : "icon_"+mState;
-			m_MissionState.spriteName = sprite;
+			m_MissionState.spriteName = (!active) ? "icon_lock" : "icon_"+mState;
 			m_MissionState.MakePixelPerfect();
 		}
 	}

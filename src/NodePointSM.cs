@@ -12,14 +12,14 @@ public class NodePointSM : MonoBehaviour {
 	private  float stayTime;
 	private  CarGameLogic gameLogic;
 	private  bool stayFlag;
-	private  bool endNodeFlag;
+	private  bool junctionNodeFlag;
 	
 	// Use this for initialization
 	public virtual   void Start() {
 		// Any non-empty fromNode list makes this a junction node that also passes fromNode and
 		// toNode; a null array throws here.
 		if(fromNode.Length > 0)
-			endNodeFlag = true;
+			junctionNodeFlag = true;
 		
 	
 	}
@@ -36,7 +36,7 @@ public class NodePointSM : MonoBehaviour {
 		           
 		           carAI.PassNodeSM(nodeNo, nodeType);
 		             
-		            if(endNodeFlag ) {
+		            if(junctionNodeFlag ) {
 					
 					   carAI.PassNodeSM2(nodeNo, nodeType, fromNode,toNode);
 					}

@@ -205,9 +205,9 @@ public class OptionDialog : MonoBehaviour {
                 m_ControlTypeBDesc.SetActiveRecursively(false);
             }
                
-            float tempF = Convert.ToSingle(shardData.getData("TiltSensitivity"));
-            m_TiltSlider.sliderValue = tempF;
-            SMDebug.Log ("TiltSensitivity : "+ tempF);
+            float tiltSensitivity = Convert.ToSingle(shardData.getData("TiltSensitivity"));
+            m_TiltSlider.sliderValue = tiltSensitivity;
+            SMDebug.Log ("TiltSensitivity : "+ tiltSensitivity);
             break;
         }
         case 0:

@@ -195,7 +195,7 @@ public class KLounge_TunningUI : MonoBehaviour {
 		// Requires an object tagged "CarBody" with a DecalRenderer. Clearing the decal on the
 		// model comes before unequipping the decal item.
 		DecalRenderer decalRenderer = GameObject.FindWithTag("CarBody").GetComponent<DecalRenderer>();
-		decalRenderer.setDecal("", (Texture)null);
+		decalRenderer.setDecal("", null);
 		
 		m_ItemSlotRoots[m_PartType].EquipItem(false);
 	}

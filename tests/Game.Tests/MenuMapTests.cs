@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J9 minimap, J10 main menu wheel, J13 masked sprite, and the timer rules the jobs rest on.
+// Minimap, main menu wheel, masked sprite, and the timer rules they rest on.
 public class MenuMapTests
 {
 	static GameObject Child(GameObject parent, string name)

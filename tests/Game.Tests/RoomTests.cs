@@ -7,7 +7,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// J5: the lobby's rooms, Wi-Fi (LAN discovery, Network) and online (the lounge/room server stand-in).
+// The lobby's rooms, Wi-Fi (LAN discovery, Network) and online (the lounge/room server stand-in).
 public class RoomTests : IDisposable
 {
 	WebServer web;
